@@ -1,0 +1,162 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Standalone copy of Hewan's logic, not derived from it, so changes to Hewan do not reach this
+/// class.
+/// </summary>
+public class RubahTutorial : MonoBehaviour
+{
+    [SerializeField]
+    protected float speed;
+    
+    [SerializeField]
+    protected Transform pointA, pointB;
+    
+    /// <summary>
+    /// Stays zero until an endpoint is reached, so the first leg heads to the world origin unless
+    /// the animal is placed on pointA or pointB.
+    /// </summary>
+    protected Vector3 currentTarget;
+
+    protected Animator hewanAnim;
+    protected SpriteRenderer hewanSpriteRendererLook;
+
+    public bool isEating; 
+
+    public bool canMove = true;
+    public GameObject goldPrefab;
+    public float golds = 10;
+
+    [SerializeField]
+    protected MusicManager musicManager;
+
+    [SerializeField]
+    protected SoundManager soundManager;
+
+    public virtual void Init() 
+    {
+        // anim = move hewan
+        hewanAnim = GetComponentInChildren<Animator>();
+        hewanSpriteRendererLook = GetComponentInChildren<SpriteRenderer>();
+
+        musicManager.GetComponent<MusicManager>();
+        soundManager.GetComponent<SoundManager>();
+    }
+    // Start is called before the first frame update
+    public virtual void Start()
+    {
+        Init();
+    }
+
+    // Update is called once per frame
+    public virtual void Update()
+    {
+
+        if (hewanAnim.GetCurrentAnimatorStateInfo(0).IsName("Idle") && hewanAnim.GetBool("IsWalking"))
+        {
+            // Hewan is idle, do nothing
+            return;
+        }
+
+        Movement();
+    }
+
+
+
+    public virtual void Movement() // virtual for polymorphism, can be override, dynamic binding
+    {
+        // for idle animation
+        if (currentTarget == pointA.position)
+        {
+            // flip the sprite
+            hewanSpriteRendererLook.flipX = true;
+        }
+        else
+        {
+            hewanSpriteRendererLook.flipX = false;
+        }
+
+        // Hewan will move from pointA to pointB and pointB to pointA
+        if (transform.position == pointA.position)
+        {
+            currentTarget = pointB.position;
+            hewanAnim.SetTrigger("HewanIdle");
+        }else if (transform.position == pointB.position)
+        {
+            currentTarget = pointA.position;
+            hewanAnim.SetTrigger("HewanIdle");
+        }
+        if (canMove == true)
+        {
+            // Arrival relies on MoveTowards landing exactly on the target. It also needs the
+            // points at z 0, since the Vector2 write zeroes z.
+            transform.position = Vector2.MoveTowards(transform.position, currentTarget, speed * Time.deltaTime);
+        }
+    }
+
+    // OnTriggerEnter2D is called when the Collider other enters the trigger.
+    public virtual void OnTriggerEnter2D(Collider2D other) // virtual for polymorphism, can be override, dynamic binding
+    {
+        // While eating, further food is neither eaten nor destroyed.
+        if (other.tag == "Food" && !isEating)
+        {
+            Rigidbody2D rigidbody2D = other.GetComponent<Rigidbody2D>();
+            if (rigidbody2D != null)
+            {
+                // `Destroy()` is used to destroy the food object, with a delay of 2 seconds
+                Eating();
+                Destroy(rigidbody2D.gameObject, 2f);
+
+            }
+        }
+    }
+
+    // eating() is called when the hewan is eating, 
+    //  this method handles the hewan's eating behavior and spawns gold - call in OnTriggerEnter2
+    public virtual void Eating()
+    {
+        if (!isEating)
+        {
+            isEating = true;
+            canMove = false;
+
+            // hewan have eating animation
+            hewanAnim.SetTrigger("HewanIdle");
+            hewanAnim.SetBool("IsWalking", false);
+            hewanAnim.SetTrigger("HewanEat");
+
+            // Start coroutine for reset movement after 2 seconds etc
+            StartCoroutine(isEatingDone());
+
+        }
+    }
+
+    // isEatingDone() is called after the hewan is done eating
+    private IEnumerator isEatingDone()
+    {
+        // This wait uses scaled time, so with timeScale 0 the animal never finishes eating.
+        yield return new WaitForSeconds(2f);
+
+        // Unlike Hewan, finishing a meal here also clears the shared hasPlayerMove flag.
+        GameManager.Instance.hasPlayerMove = false;
+
+        // Hewan back to movement and ready to eat again
+        isEating = false;
+        hewanAnim.SetTrigger("HewanIdle");
+        hewanAnim.SetBool("IsWalking", true);
+        canMove = true;
+
+        // spawn Gold (coin) on top of the hewan
+        float yOffset = this.transform.position.y + 0.5f;
+        Vector2 goldOffsetPosition = new Vector2(this.transform.position.x, yOffset);
+
+        // goldPrefab needs a Gold component. The coin spawns 0.5 units above the animal and
+        // carries golds (default 10).
+        GameObject golds = Instantiate(goldPrefab, goldOffsetPosition, Quaternion.identity);
+
+        Gold gold = golds.GetComponent<Gold>();
+        gold.golds = this.golds;
+    }
+}
