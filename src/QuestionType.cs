@@ -1,0 +1,7 @@
+public enum QuestionType
+{
+    Text,
+    Image,
+    Video,
+    Audio
+}

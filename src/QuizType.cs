@@ -1,0 +1,5 @@
+public enum QuizType
+{
+    PreTest,
+    PostTest
+}
