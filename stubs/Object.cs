@@ -40,7 +40,7 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object => Engine.Instantiate(original, null, null, false);
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Engine.Instantiate(original, parent, null, false);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => Engine.Instantiate(original, parent, null, true);
 
         public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
             => Engine.Instantiate(original, parent, null, !instantiateInWorldSpace);
@@ -159,7 +159,7 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         internal bool _enabled = true;
-        internal bool enabledCalled;
+        [NonSerialized] internal bool enabledCalled;
 
         public bool enabled
         {
