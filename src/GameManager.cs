@@ -133,8 +133,8 @@ public class GameManager : MonoBehaviour
             hasOptionsWithQuizMode = false;
             hasQuizMode = false;
             Time.timeScale = 0f;
-            UIManager.Instance.SetPanelActive(UIManager.Instance.rubahLearning);
-            UIManager.Instance.SetPanelActive(UIManager.Instance.rubahPanelLearning);
+            UIManager.Instance.SetPanelInactive(UIManager.Instance.rubahLearning);
+            UIManager.Instance.SetPanelInactive(UIManager.Instance.rubahPanelLearning);
         }
     }
     
