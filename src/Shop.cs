@@ -84,6 +84,7 @@ public class Shop : MonoBehaviour
         shopUI.SetActive(true);
         _soundManager.PlayShopSound(_soundManager.shopOpenSound);
         isClosed = false;
+        GameManager.Instance.hasShopMode = true;
     }
 
     public void CloseShop()
@@ -91,6 +92,7 @@ public class Shop : MonoBehaviour
         shopUI.SetActive(false);
         _soundManager.PlayShopSound(_soundManager.shopCloseSound);
         isClosed = true;
+        GameManager.Instance.hasShopMode = false;
     }
 
     /// <summary>
@@ -368,6 +370,7 @@ public class Shop : MonoBehaviour
         _soundManager.PlayShopSound(_soundManager.shopFailedBuySound);
         shopUI.SetActive(false);
         isClosed = true;
+        GameManager.Instance.hasShopMode = false;
     }
 
     public IEnumerator ShowGoldMessage(float waitTime)
