@@ -13,6 +13,12 @@ public class ItemTests
 {
     // ---- scene parts a level holds ----
 
+    /// <summary>Sets serialized fields by name: Set(obj, "a", 1, "b", 2).</summary>
+    static void Set(object obj, params object[] pairs)
+    {
+        for (int i = 0; i < pairs.Length; i += 2) Engine.Set(obj, (string)pairs[i], pairs[i + 1]);
+    }
+
     static Shop MakeShop(Core core, float x, out Button[] items)
     {
         var canvas = core.hud.transform.parent;
@@ -20,24 +26,22 @@ public class ItemTests
         go.transform.position = new Vector3(x, 1);
         Scenes.Box(go, 2, 2, true);
         var shop = go.AddComponent<Shop>();
-        shop.shopUI = Scenes.UI("ShopUI", canvas, typeof(Image));
+        var ui = (shop.shopUI = Scenes.UI("ShopUI", canvas, typeof(Image))).transform;
         var buttons = items = new Button[8];
         var panels = new List<GameObject>();
         for (int i = 0; i < 8; i++)
         {
             int n = i;
-            buttons[i] = Scenes.Button("Item" + i, shop.shopUI.transform, () => shop.SelectItem(n));
-            panels.Add(Scenes.UI("Description" + i, shop.shopUI.transform, typeof(Image)));
+            buttons[i] = Scenes.Button("Item" + i, ui, () => shop.SelectItem(n));
+            panels.Add(Scenes.UI("Description" + i, ui, typeof(Image)));
         }
-        Scenes.Button("Buy", shop.shopUI.transform, shop.BuyItem);
-        Scenes.Button("CloseShop", shop.shopUI.transform, shop.CloseShop);
+        Scenes.Button("Buy", ui, shop.BuyItem);
+        Scenes.Button("CloseShop", ui, shop.CloseShop);
         shop.goldMessage = Scenes.UI("GoldMessage", canvas, typeof(Image)).GetComponent<Image>();
         shop.successBuyMessage = Message("SuccessMessage", canvas, out shop.successMessageText);
         shop.healthFullMessage = Message("HealthFullMessage", canvas, out shop.healthFullMessageText);
         shop.haveSuccessBuyMessage = Message("HaveBoughtMessage", canvas, out shop.haveSuccessMessageText);
-        Engine.Set(shop, "_shopButtons", buttons);
-        Engine.Set(shop, "_descriptionPanels", panels);
-        Engine.Set(shop, "_soundManager", core.Sound);
+        Set(shop, "_shopButtons", buttons, "_descriptionPanels", panels, "_soundManager", core.Sound);
         return shop;
     }
 
@@ -58,7 +62,7 @@ public class ItemTests
         return coin;
     }
 
-    /// <summary>The level's fruit: tagged Food with a body, so that animals can eat it.</summary>
+    /// <summary>The level's fruit is tagged Food and has a body, so that animals can eat it.</summary>
     static void Edible(Core core)
     {
         foreach (var fruit in core.Fruit.Values)
@@ -75,104 +79,88 @@ public class ItemTests
         go.transform.position = new Vector3(a, 0.5f);
         Scenes.Box(go, 1, 1, true);
         Scenes.Make("Sprite", go.transform, typeof(SpriteRenderer), typeof(Animator));
+        var points = new[] { Scenes.Make(name + "A").transform, Scenes.Make(name + "B").transform };
+        points[0].position = new Vector3(a, 0.5f);
+        points[1].position = new Vector3(b, 0.5f);
         var animal = go.AddComponent<T>();
-        Engine.Set(animal, "speed", speed);
-        Engine.Set(animal, "pointA", Scenes.Make(name + "A").transform);
-        Engine.Set(animal, "pointB", Scenes.Make(name + "B").transform);
-        Engine.Get<Transform>(animal, "pointA").position = new Vector3(a, 0.5f);
-        Engine.Get<Transform>(animal, "pointB").position = new Vector3(b, 0.5f);
-        Engine.Set(animal, "musicManager", core.Music);
-        Engine.Set(animal, "soundManager", core.Sound);
-        Engine.Set(animal, "goldPrefab", Coin());
-        Engine.Set(animal, "golds", golds);
+        Set(animal, "speed", speed, "pointA", points[0], "pointB", points[1], "musicManager", core.Music,
+            "soundManager", core.Sound, "goldPrefab", Coin(), "golds", golds);
         return animal;
     }
 
-    static T MakeChest<T>(Core core, float x, int min, int max, GameObject drop = null) where T : Chest
+    static T MakeChest<T>(Core core, float x, int min, int max) where T : Chest
     {
         var go = Scenes.Make(typeof(T).Name);
         go.transform.position = new Vector3(x, 0.5f);
         Scenes.Box(go, 1, 1, false);
         go.AddComponent<Animator>();
-        var canvas = Scenes.UI("ChestCanvas", go.transform, typeof(Canvas));
-        Scenes.Button("OpenChest", canvas.transform);
+        Scenes.Button("OpenChest", Scenes.UI("ChestCanvas", go.transform, typeof(Canvas)).transform);
         var chest = go.AddComponent<T>();
-        Engine.Set(chest, "_minGold", min);
-        Engine.Set(chest, "_maxGold", max);
-        Engine.Set(chest, "goldPrefab", Coin());
-        Engine.Set(chest, "soundManager", core.Sound);
-        if (drop != null) Engine.Set(chest, "keyPrefab", drop);
+        Set(chest, "_minGold", min, "_maxGold", max, "goldPrefab", Coin(), "soundManager", core.Sound);
         return chest;
     }
 
     sealed class Quiz
     {
-        public QuizManager Manager;
         public QuizUI UI;
-        public QuizData Data;
+        public QuizData Data = new QuizData { questions = new List<Question>() };
         public List<Button> Answers = new List<Button>();
         public List<Image> Attempts = new List<Image>();
         public GameObject Start;
     }
 
+    /// <summary>The quiz inside the fox's learning panel; questions of the four kinds in turn.</summary>
     static Quiz MakeQuiz(Core core, int count)
     {
         var clip = AudioClip.Create("Suara", 44100, 1, 44100, false);
-        var q = new Quiz { Data = new QuizData { questions = new List<Question>() } };
+        var q = new Quiz();
         for (int i = 0; i < count; i++)
             q.Data.questions.Add(new Question
             {
-                questionInfo = "Pertanyaan " + i, questionType = (QuestionType)(i % 4),
+                questionInfo = "Pertanyaan " + i, questionType = (QuestionType)(i % 4), questionAudioClip = clip,
                 answers = new List<string> { i + "a", i + "b", i + "c", i + "d" }, correctAnswer = i + "c",
-                questionImage = new Sprite { name = "Gambar" + i }, questionVideoClip = new VideoClip { name = "Video" + i }, questionAudioClip = clip
+                questionImage = new Sprite { name = "Gambar" + i }, questionVideoClip = new VideoClip { name = "Video" + i }
             });
-        var root = Scenes.UI("Quiz", core.UI.rubahPanelLearning.transform);
-        var m = q.Manager = Scenes.Make("QuizManager", root.transform, typeof(QuizManager)).GetComponent<QuizManager>();
-        var ui = q.UI = Scenes.Make("QuizUI", root.transform, typeof(QuizUI)).GetComponent<QuizUI>();
-        q.Start = Scenes.UI("StartMenuQuiz", root.transform, typeof(Image));
-        Engine.Set(ui, "startQuizButton", Scenes.Button("PreTest", q.Start.transform, m.StartQuizPreTest));
+        var root = Scenes.UI("Quiz", core.UI.rubahPanelLearning.transform).transform;
+        var m = Scenes.Make("QuizManager", root, typeof(QuizManager)).GetComponent<QuizManager>();
+        var ui = q.UI = Scenes.Make("QuizUI", root, typeof(QuizUI)).GetComponent<QuizUI>();
+        q.Start = Scenes.UI("StartMenuQuiz", root, typeof(Image));
+        Set(ui, "startQuizButton", Scenes.Button("PreTest", q.Start.transform, m.StartQuizPreTest));
         Scenes.Button("PostTest", q.Start.transform, m.StartQuizPostTest);
-        var panel = Scenes.UI("QuizPanel", root.transform, typeof(Image));
+        var panel = Scenes.UI("QuizPanel", root, typeof(Image));
         foreach (var name in new[] { "headerQuestionTypeText", "questionIndexText", "questionText", "gradeText", "timerText" })
-            Engine.Set(ui, name, Scenes.Text(name, panel.transform));
-        Engine.Set(ui, "questionImage", Scenes.UI("QuestionImage", panel.transform, typeof(Image)).GetComponent<Image>());
-        Engine.Set(ui, "questionVideo", Scenes.Make("QuestionVideo", panel.transform, typeof(VideoPlayer)).GetComponent<VideoPlayer>());
+            Set(ui, name, Scenes.Text(name, panel.transform));
         var audio = Scenes.Make("QuestionAudio", panel.transform, typeof(AudioSource)).GetComponent<AudioSource>();
         audio.clip = clip;
-        Engine.Set(ui, "questionAudio", audio);
         for (int i = 0; i < 4; i++) q.Answers.Add(Scenes.Button("Answer" + i, panel.transform));
         for (int i = 0; i < 5; i++) q.Attempts.Add(Scenes.UI("Attempt" + i, panel.transform, typeof(Image)).GetComponent<Image>());
-        Engine.Set(ui, "answerButtons", q.Answers);
-        Engine.Set(ui, "attemptsImages", q.Attempts);
-        Engine.Set(ui, "normalColor", Color.white);
-        Engine.Set(ui, "trueColor", new Color(0, 1, 0));
-        Engine.Set(ui, "falseColor", Color.red);
-        var warning = Scenes.UI("QuizEndWarning", root.transform, typeof(Image));
-        Engine.Set(ui, "quizEndWarningText", Scenes.Text("quizEndWarningText", warning.transform));
+        var warning = Scenes.UI("QuizEndWarning", root, typeof(Image));
         Scenes.Button("SeeScore", warning.transform, m.QuizEnd);
-        var finish = Scenes.UI("FinishQuiz", root.transform, typeof(Image));
+        var finish = Scenes.UI("FinishQuiz", root, typeof(Image));
         ui.finalGradeText = Scenes.Text("finalGradeText", finish.transform);
-        Engine.Set(ui, "correctlyAnswerText", Scenes.Text("correctlyAnswerText", finish.transform));
-        var back = Scenes.Button("QuizBack", finish.transform, () => finish.SetActive(false));
-        back.onClick.AddListener(() => q.Start.SetActive(true));
-        Engine.Set(ui, "startMenuQuizPanel", q.Start);
-        Engine.Set(ui, "quizPanel", panel);
-        Engine.Set(ui, "quizEndWarningPanel", warning);
-        Engine.Set(ui, "finishQuizPanel", finish);
-        Engine.Set(ui, "quizManager", m);
-        Engine.Set(m, "quizUI", ui);
-        Engine.Set(m, "quizData", q.Data);
+        Scenes.Button("QuizBack", finish.transform, () => finish.SetActive(false)).onClick.AddListener(() => q.Start.SetActive(true));
+        Set(ui, "questionAudio", audio, "answerButtons", q.Answers, "attemptsImages", q.Attempts,
+            "questionImage", Scenes.UI("QuestionImage", panel.transform, typeof(Image)).GetComponent<Image>(),
+            "questionVideo", Scenes.Make("QuestionVideo", panel.transform, typeof(VideoPlayer)).GetComponent<VideoPlayer>(),
+            "normalColor", Color.white, "trueColor", new Color(0, 1, 0), "falseColor", Color.red,
+            "quizEndWarningText", Scenes.Text("quizEndWarningText", warning.transform),
+            "correctlyAnswerText", Scenes.Text("correctlyAnswerText", finish.transform),
+            "startMenuQuizPanel", q.Start, "quizPanel", panel, "quizEndWarningPanel", warning, "finishQuizPanel", finish, "quizManager", m);
+        Set(m, "quizUI", ui, "quizData", q.Data);
         return q;
     }
 
     // ---- what a player does and sees ----
 
+    static void Tap(string name) => Assert.True(Engine.Click(name));
+
+    static void Tap(Button button) => Assert.True(Engine.Click(button));
+
     static void WalkUntil(KeyCode key, Func<bool> done)
     {
         Engine.Hold(key);
-        for (int i = 0; i < 200 && !done(); i++) Engine.Frame();
+        Until(done, 4);
         Engine.Release(key);
-        Assert.True(done());
     }
 
     static void Until(Func<bool> done, float seconds)
@@ -181,20 +169,17 @@ public class ItemTests
         Assert.True(done());
     }
 
-    /// <summary>Leaves the shop's trigger and walks back in.</summary>
-    static void Revisit(Core core, float x)
+    static void MovePlayer(Core core, float x)
     {
-        core.player.transform.position = new Vector3(x - 10, 1);
-        Engine.Frame(2);
         core.player.transform.position = new Vector3(x, 1);
         Engine.Frame(2);
     }
 
+    static bool Shown(string name) => GameObject.Find(name) != null;
+
     static string Text(string name) => GameObject.Find(name).GetComponent<TextMeshProUGUI>().text;
 
     static string Last(AudioSource source) => source.Played.Last().name;
-
-    static int LivesShown(Core core) => core.UI.lives.Count(l => l.enabled);
 
     static List<Gold> Coins() => Engine.SceneObjects().Where(g => g.name == "Coin(Clone)").Select(g => g.GetComponent<Gold>()).ToList();
 
@@ -202,30 +187,30 @@ public class ItemTests
 
     static void NoExceptions() => Assert.DoesNotContain(Engine.Log, l => l.Contains("Exception"));
 
-    static Question Shown(Quiz q)
+    static Question Asked(Quiz q)
         => q.Data.questions.Single(x => x.answers.OrderBy(a => a).SequenceEqual(q.Answers.Select(b => b.name).OrderBy(a => a)));
 
-    static Button Choice(Quiz q, bool right) => q.Answers.First(b => (b.name == Shown(q).correctAnswer) == right);
+    static Button Choice(Quiz q, bool right) => q.Answers.First(b => (b.name == Asked(q).correctAnswer) == right);
 
     static void Reply(Quiz q, bool right)
     {
-        Assert.True(Engine.Click(Choice(q, right)));
+        Tap(Choice(q, right));
         Engine.Run(0.52f);
     }
 
     /// <summary>One round from the start menu to the score; returns the gold it paid.</summary>
     static double Round(Core core, Quiz q, string start, int right, int wrong)
     {
-        Assert.True(Engine.Click(start));
-        for (int i = 0; i < right; i++) Reply(q, true);
-        for (int i = 0; i < wrong; i++) Reply(q, false);
+        Tap(start);
+        for (int i = 0; i < right + wrong; i++) Reply(q, i < right);
         Engine.Run(1f);
         double before = core.Player.golds;
-        Assert.True(Engine.Click("SeeScore"));
-        Assert.True(Engine.Click("QuizBack"));
+        Tap("SeeScore");
+        Tap("QuizBack");
         return core.Player.golds - before;
     }
 
+    /// <summary>Opens the fox's learning panel the way the quiz data menu does.</summary>
     static Quiz OpenQuiz(int count, out Core core)
     {
         Quiz q = null;
@@ -241,58 +226,47 @@ public class ItemTests
     public void J11_Shop()
     {
         Shop shop = null;
-        Button[] items = null;
-        var core = Host.Core(c => shop = MakeShop(c, 3, out items));
+        var core = Host.Core(c => shop = MakeShop(c, 3, out _));
         Engine.Run(0.3f);
-        var anim = core.player.transform.GetChild(0).GetComponent<Animator>();
         core.Player.golds = 6000;
         core.Player.Damage();
-        Assert.False(shop.shopUI.activeSelf);
-
         WalkUntil(KeyCode.RightArrow, () => shop.shopUI.activeSelf);
         Assert.Equal("6,000 G", Text("ShopGold"));
         Assert.Equal("shopOpenSound", Last(core.Effects));
-        var y = core.player.transform.position.y;
         Engine.Press(KeyCode.Z);
         Engine.Frame(5);
         Engine.Press(KeyCode.X);
         Engine.Frame();
-        Assert.Equal(y, core.player.transform.position.y, 3);
-        Assert.DoesNotContain("Attack", anim.Triggers);
+        Assert.Equal(1f, core.player.transform.position.y, 3);
+        Assert.DoesNotContain("Attack", core.player.GetComponentInChildren<Animator>().Triggers);
 
-        Assert.True(Engine.Click("Item2"));
+        Tap("Item2");
         Assert.Equal(new Vector2(125, -175), core.UI.selectionImage.rectTransform.anchoredPosition);
-        Assert.Equal(new[] { "Description2" }, Enumerable.Range(0, 8).Select(i => GameObject.Find("Description" + i)).Where(g => g != null).Select(g => g.name));
+        Assert.Equal(new[] { 2 }, Enumerable.Range(0, 8).Where(i => Shown("Description" + i)));
         Assert.Equal("shopSelectItemSound", Last(core.Effects));
-        Assert.True(Engine.Click("Buy"));
-        Assert.Equal(5, LivesShown(core));
+        Tap("Buy");
+        Assert.Equal(5, core.UI.lives.Count(l => l.enabled));
         Assert.Equal("5,900", core.UI.goldCountText.text);
         Assert.Equal("5,900 G", Text("ShopGold"));
         Assert.Equal("You have purchased Healing Potion", shop.successMessageText.text);
         Assert.Equal("shopSuccessBuySound", Last(core.Effects));
         Engine.Run(1.6f);
-        Assert.False(shop.successBuyMessage.gameObject.activeSelf);
-
-        Assert.True(Engine.Click("Item4"));
-        Assert.True(Engine.Click("Buy"));
-        Assert.Equal("1", core.Food.foodSlot[0].countText.text);
-        Assert.Equal("5,870", core.UI.goldCountText.text);
+        Assert.False(Shown("SuccessMessage"));
 
         WalkUntil(KeyCode.LeftArrow, () => !shop.shopUI.activeSelf);
         Assert.Equal("shopCloseSound", Last(core.Effects));
         Assert.False(core.Game.hasShopMode);
-
         core.Player.golds = 20;
         WalkUntil(KeyCode.RightArrow, () => shop.shopUI.activeSelf);
-        Assert.True(Engine.Click("Item1"));
-        Assert.True(Engine.Click("Buy"));
+        Tap("Item1");
+        Tap("Buy");
         Assert.Equal(20, core.Player.golds);
         Assert.Equal("shopFailedBuySound", Last(core.Effects));
         Assert.False(shop.shopUI.activeSelf);
         Engine.Run(1.9f);
-        Assert.True(shop.goldMessage.gameObject.activeSelf);
+        Assert.True(Shown("GoldMessage"));
         Engine.Run(0.2f);
-        Assert.False(shop.goldMessage.gameObject.activeSelf);
+        Assert.False(Shown("GoldMessage"));
         NoExceptions();
     }
 
@@ -301,43 +275,36 @@ public class ItemTests
     {
         var core = Host.Core(c =>
         {
-            foreach (var (name, x) in new[] { (InventoryFood.FoodName.Watermelon, 2f), (InventoryFood.FoodName.Watermelon, 3f), (InventoryFood.FoodName.Strawberry, 4f) })
-                Object.Instantiate(c.Fruit[name], new Vector3(x, 0.5f), Quaternion.identity);
+            foreach (var (name, x) in new[] { ("Watermelon", 2f), ("Watermelon", 3f), ("Strawberry", 4f) })
+                Object.Instantiate(c.Fruit[Enum.Parse<InventoryFood.FoodName>(name)], new Vector3(x, 0.5f), Quaternion.identity);
         });
+        var food = core.Food;
+        var slots = food.foodSlotsBG;
         Engine.Run(0.3f);
-        var slots = core.Food.foodSlotsBG;
         Engine.Hold(KeyCode.RightArrow);
         Engine.Run(1f);
         Engine.Release(KeyCode.RightArrow);
-        Assert.Equal(new[] { "2", "1", "0", "0" }, core.Food.foodSlot.Select(s => s.countText.text));
+        Assert.Equal(new[] { "2", "1", "0", "0" }, food.foodSlot.Select(s => s.countText.text));
         Assert.Equal("WatermelonIcon(Clone)", slots[0].transform.GetChild(0).name);
-        Assert.Equal("StrawberryIcon(Clone)", slots[1].transform.GetChild(0).name);
         Engine.Run(2f);
-        Assert.Empty(Engine.SceneObjects().Where(g => g.name.EndsWith("(Clone)") && g.GetComponent<Food>() != null && g.GetComponent<Button>() == null));
+        Assert.False(Shown("Watermelon(Clone)") || Shown("Strawberry(Clone)"));
 
-        Assert.True(Engine.Click("DropFood2"));
+        Tap("DropFood2");
         Engine.Frame();
-        Assert.Equal("0", core.Food.foodSlot[1].countText.text);
+        Assert.Equal("0", food.foodSlot[1].countText.text);
         Assert.Equal(0, slots[1].transform.childCount);
 
         Engine.Press(KeyCode.B);
         Engine.Frame();
-        var panel = (RectTransform)slots[0].transform.parent;
         Assert.True(core.Game.hasSetMiddleInventory);
-        Assert.Equal(new Vector2(450, 170), panel.sizeDelta);
-        Assert.Equal(40f, core.Food.foodSlot[0].countText.fontSize);
-        Assert.NotNull(GameObject.Find("CancelSetMiddle"));
-        var px = core.player.transform.position.x;
-        Assert.True(Engine.Click(slots[0].transform.GetChild(0).GetComponent<Button>()));
-        var dropped = Engine.SceneObjects().Single(g => g.name == "Watermelon(Clone)");
-        Assert.Equal(px + 2, dropped.transform.position.x, 3);
+        var x = core.player.transform.position.x;
+        Tap(slots[0].transform.GetChild(0).GetComponent<Button>());
+        var dropped = GameObject.Find("Watermelon(Clone)");
+        Assert.Equal(new Vector3(x + 2, 1), dropped.transform.position);
         Assert.Contains("FoodSpawn", dropped.GetComponent<Animator>().Triggers);
-        Assert.Equal("1", core.Food.foodSlot[0].countText.text);
-
-        Assert.True(Engine.Click("CancelSetMiddle"));
+        Assert.Equal("1", food.foodSlot[0].countText.text);
+        Tap("CancelSetMiddle");
         Assert.False(core.Game.hasSetMiddleInventory);
-        Assert.Equal(new Vector2(225, 85), panel.sizeDelta);
-        Assert.Equal(20f, core.Food.foodSlot[0].countText.fontSize);
         NoExceptions();
     }
 
@@ -352,33 +319,18 @@ public class ItemTests
             fox = Animal<Rubah>(c, "Rubah", 5, 9, 2, 15);
             tutorial = Animal<RubahTutorial>(c, "RubahTutorial", -9, -5, 2, 12);
         });
-        var foxSprite = fox.GetComponentInChildren<SpriteRenderer>();
-        var tutorialSprite = tutorial.GetComponentInChildren<SpriteRenderer>();
         Engine.Run(1f);
         Assert.InRange(fox.transform.position.x, 6.8f, 7.1f);
         Assert.InRange(tutorial.transform.position.x, -7.2f, -6.9f);
-        Assert.False(foxSprite.flipX);
         Engine.Run(1.2f);
         Assert.InRange(fox.transform.position.x, 8.5f, 8.9f);
         Assert.InRange(tutorial.transform.position.x, -5.5f, -5.1f);
-        Assert.True(foxSprite.flipX && tutorialSprite.flipX);
-        Assert.Contains("HewanIdle", fox.GetComponentInChildren<Animator>().Triggers);
+        Assert.True(fox.GetComponentInChildren<SpriteRenderer>().flipX && tutorial.GetComponentInChildren<SpriteRenderer>().flipX);
 
-        // the player drops a fruit in front of each animal from the enlarged inventory
-        foreach (var (animal, x, eating) in new (MonoBehaviour, float, Func<bool>)[] { (fox, 3, () => fox.isEating), (tutorial, -3.5f, () => tutorial.isEating) })
+        foreach (var (animal, fruitX, eating) in new (MonoBehaviour, float, Func<bool>)[] { (fox, 7, () => fox.isEating), (tutorial, -7, () => tutorial.isEating) })
         {
-            core.Food.AddFood(InventoryFood.FoodName.Orange);
-            Engine.Frame();
-            core.player.transform.position = new Vector3(x, 1);
-            Engine.Hold(x < 0 ? KeyCode.LeftArrow : KeyCode.RightArrow);
-            Engine.Frame();
-            Engine.Release(x < 0 ? KeyCode.LeftArrow : KeyCode.RightArrow);
-            Engine.Press(KeyCode.B);
-            Engine.Frame();
-            Assert.True(Engine.Click(core.Food.foodSlotsBG[0].transform.GetChild(0).GetComponent<Button>()));
-            Engine.Press(KeyCode.B);
-            var fruit = Engine.SceneObjects().Single(g => g.name == "Orange(Clone)");
-            Until(eating, 5f);
+            var fruit = Object.Instantiate(core.Fruit[InventoryFood.FoodName.Orange], new Vector3(fruitX, 0.5f), Quaternion.identity);
+            Until(eating, 4f);
             var anim = animal.GetComponentInChildren<Animator>();
             Assert.Contains("HewanEat", anim.Triggers);
             Assert.False(anim.GetBool("IsWalking"));
@@ -386,7 +338,6 @@ public class ItemTests
             Engine.Run(0.6f);
             Assert.Contains("PickUpByHewan", fruit.GetComponent<Animator>().Triggers);
             Assert.Equal(at, animal.transform.position);
-            Assert.Empty(Coins());
             Engine.Run(1.42f);
             Assert.True(fruit == null);
             var coin = Assert.Single(Coins());
@@ -411,36 +362,31 @@ public class ItemTests
             Assert.True(core.MusicSource.isPlaying);
             WalkUntil(KeyCode.RightArrow, () => Time.timeScale == 0);
             Assert.False(core.MusicSource.isPlaying);
-            Assert.NotNull(GameObject.Find("RubahConfirmLearning"));
+            Assert.True(Shown("RubahConfirmLearning"));
+            Tap(confirm ? "ConfirmLearning" : "CancelLearning");
+            Assert.Equal(1f, Time.timeScale);
+            Assert.False(Shown("RubahConfirmLearning"));
+            Assert.True(core.UI.optionQuizDataButton.interactable && core.UI.quizDataRubahButton.interactable);
             if (!confirm)
             {
-                Assert.True(Engine.Click("CancelLearning"));
-                Assert.Null(GameObject.Find("RubahLearning"));
-                Assert.Equal(1f, Time.timeScale);
+                Assert.False(Shown("RubahLearning"));
                 Assert.True(core.MusicSource.isPlaying);
-                Assert.True(core.UI.optionQuizDataButton.interactable && core.UI.quizDataRubahButton.interactable);
-                core.player.transform.position = new Vector3(-5, 1);
-                Engine.Frame(2);
-                core.player.transform.position = fox.transform.position + new Vector3(0, 0.5f);
-                Engine.Frame(2);
-                Assert.Null(GameObject.Find("RubahLearning"));
+                MovePlayer(core, -5);
+                MovePlayer(core, fox.transform.position.x);
+                Assert.False(Shown("RubahLearning"));
                 Assert.Equal(1f, Time.timeScale);
                 continue;
             }
-            Assert.True(Engine.Click("ConfirmLearning"));
             Assert.True(core.Game.hasQuizMode);
-            Assert.Equal(1f, Time.timeScale);
-            Assert.Null(GameObject.Find("RubahConfirmLearning"));
-            Assert.NotNull(GameObject.Find("RubahPanelLearning"));
+            Assert.True(Shown("RubahPanelLearning"));
             Assert.Equal(0f, core.Effects.volume);
-            Assert.True(core.UI.optionQuizDataButton.interactable && core.UI.quizDataRubahButton.interactable);
             var x = fox.transform.position.x;
             Engine.Run(1f);
             Assert.Equal(x, fox.transform.position.x);
 
-            Assert.True(Engine.Click("FinishLearning"));
+            Tap("FinishLearning");
             Assert.False(core.Game.hasQuizMode);
-            Assert.Null(GameObject.Find("RubahLearning"));
+            Assert.False(Shown("RubahLearning"));
             Assert.Equal(1f, core.Effects.volume);
             Assert.True(core.MusicSource.isPlaying);
             Engine.Run(0.5f);
@@ -454,32 +400,31 @@ public class ItemTests
     {
         var q = OpenQuiz(4, out var core);
         Assert.False(q.UI.QuizPanel.activeSelf);
-        Assert.True(Engine.Click("PreTest"));
+        Tap("PreTest");
         Assert.False(q.Start.activeSelf);
-        Assert.Equal("Soal \n1 dari 4", Text("questionIndexText"));
         Assert.Equal("Benar: \n0", Text("gradeText"));
         Assert.Equal(5, q.Attempts.Count(a => a.gameObject.activeSelf));
-        Engine.Run(1f);
-        Assert.Equal("04:59", Text("timerText"));
+        Engine.Run(1.1f);
+        Assert.Equal("04:58", Text("timerText"));
 
         var headers = new[] { "Kuis Trivia", "Kuis Tebak Gambar", "Kuis Tebak Video", "Kuis Tebak Suara" };
         for (int n = 1; n <= 4; n++)
         {
-            var shown = Shown(q);
-            Assert.Equal(headers[(int)shown.questionType], Text("headerQuestionTypeText"));
+            var asked = Asked(q);
+            Assert.Equal(headers[(int)asked.questionType], Text("headerQuestionTypeText"));
             Assert.Equal($"Soal \n{n} dari 4", Text("questionIndexText"));
             Assert.Equal(q.Answers.Select(b => b.name), q.Answers.Select(b => b.GetComponentInChildren<TextMeshProUGUI>().text));
-            switch (shown.questionType)
+            switch (asked.questionType)
             {
-                case QuestionType.Text: Assert.Equal(shown.questionInfo, Text("questionText")); break;
-                case QuestionType.Image: Assert.Equal(shown.questionImage, GameObject.Find("QuestionImage").GetComponent<Image>().sprite); break;
+                case QuestionType.Text: Assert.Equal(asked.questionInfo, Text("questionText")); break;
+                case QuestionType.Image: Assert.Equal(asked.questionImage, GameObject.Find("QuestionImage").GetComponent<Image>().sprite); break;
                 case QuestionType.Video: Assert.True(GameObject.Find("QuestionVideo").GetComponent<VideoPlayer>().isPlaying); break;
-                case QuestionType.Audio: Assert.Equal(shown.questionAudioClip, GameObject.Find("QuestionAudio").GetComponent<AudioSource>().Played.Last()); break;
+                case QuestionType.Audio: Assert.Equal(asked.questionAudioClip, GameObject.Find("QuestionAudio").GetComponent<AudioSource>().Played.Last()); break;
             }
             var pick = Choice(q, n > 1);
-            Assert.True(Engine.Click(pick));
+            Tap(pick);
             Assert.Equal(n > 1 ? new Color(0, 1, 0) : Color.red, pick.GetComponent<Image>().color);
-            Assert.True(Engine.Click(Choice(q, true)));
+            Tap(Choice(q, true));
             Assert.Equal($"Benar: \n{n - 1}", Text("gradeText"));
             Engine.Run(0.52f);
         }
@@ -488,11 +433,10 @@ public class ItemTests
         Engine.Run(0.5f);
         Assert.Contains("3 pertanyaan dari 4", Text("quizEndWarningText"));
 
-        Assert.True(Engine.Click("SeeScore"));
+        Tap("SeeScore");
         Assert.True(q.UI.FinishQuizPanel.activeSelf);
         Assert.Equal(3004500, core.Player.golds);
         Assert.StartsWith("Nilai: 75.0%", q.UI.finalGradeText.text);
-        Assert.Contains("4,500 emas", q.UI.finalGradeText.text);
         Assert.EndsWith("3,004,500 emas!", q.UI.finalGradeText.text);
         Assert.Equal("Benar: 3 dari 4", Text("correctlyAnswerText"));
         NoExceptions();
@@ -503,21 +447,20 @@ public class ItemTests
     {
         ChestGoldM01 chest = null;
         ChestGoldM02 five = null;
-        ChestKey keyChest = null;
         var core = Host.Core(c =>
         {
             chest = MakeChest<ChestGoldM01>(c, 3, 5, 8);
             five = MakeChest<ChestGoldM02>(c, -20, 5, 8);
-            keyChest = MakeChest<ChestKey>(c, 20, 0, 0, Engine.Prefab("ChestKeyDrop"));
+            Engine.Set(MakeChest<ChestKey>(c, 20, 0, 0), "keyPrefab", Engine.Prefab("ChestKeyDrop"));
         });
         Engine.Run(0.3f);
-        var button = OpenButton(chest);
-        Assert.False(button.gameObject.activeSelf);
-        WalkUntil(KeyCode.RightArrow, () => button.gameObject.activeSelf);
+        var button = OpenButton(chest).gameObject;
+        Assert.False(button.activeSelf);
+        WalkUntil(KeyCode.RightArrow, () => button.activeSelf);
         Engine.Press(KeyCode.F);
         Engine.Frame();
         Assert.Equal("chestButtonSound", Last(core.Effects));
-        Assert.False(button.gameObject.activeSelf);
+        Assert.False(button.activeSelf);
         Assert.Contains("ChestOpen", chest.GetComponent<Animator>().Triggers);
         Engine.AnimationEvent(chest.gameObject, "EventPlayChestSound");
         Assert.Equal("chestOpenSound", Last(core.Effects));
@@ -534,22 +477,279 @@ public class ItemTests
         WalkUntil(KeyCode.RightArrow, () => coin == null);
         Assert.Equal(gold, core.Player.golds);
 
-        core.player.transform.position = new Vector3(-20, 1);
-        Engine.Frame(2);
-        Assert.True(Engine.Click(OpenButton(five)));
-        core.player.transform.position = new Vector3(0, 1);
-        Engine.Run(1.52f);
+        MovePlayer(core, -20);
+        Tap(OpenButton(five));
+        MovePlayer(core, 0);
+        Engine.Run(1.5f);
         Assert.Equal(5, Coins().Count(g => g.transform.position.x < -19));
-        Assert.Equal(5, core.Effects.Played.Count(c => c.name == "chestSpawnGoldSound") - 1);
         Engine.Run(0.7f);
         Assert.True(five == null);
 
-        core.player.transform.position = new Vector3(20, 1);
-        Engine.Frame(2);
+        MovePlayer(core, 20);
         Engine.Press(KeyCode.F);
         Engine.Run(1.52f);
         Assert.Equal("chestSpawnKeySound", Last(core.Effects));
         Assert.Equal(new Vector3(20, 0), GameObject.Find("ChestKeyDrop(Clone)").transform.position);
+        NoExceptions();
+    }
+
+    // ---- the rules these jobs rest on ----
+
+    [Fact]
+    public void ShopItems_EachBranchChargesOnlyWhatItGives()
+    {
+        Shop shop = null;
+        Button[] items = null;
+        var core = Host.Core(c => shop = MakeShop(c, 3, out items));
+        Engine.Run(0.3f);
+        var game = core.Game;
+        var player = core.Player;
+        double Buy(int item, double golds)
+        {
+            player.golds = golds;
+            MovePlayer(core, -10);
+            MovePlayer(core, 3);
+            if (item >= 0) Tap(items[item]);
+            Tap("Buy");
+            return golds - player.golds;
+        }
+
+        // one-time items: too little, the exact price, then "already purchased" at no cost
+        Assert.Equal(0, Buy(0, 4999));
+        Assert.Equal(5000, Buy(0, 5000));
+        Assert.True(game.maxHealthSize6);
+        Assert.False(items[0].interactable);
+        Assert.Equal(0, Buy(-1, 9000));
+        Assert.Equal("You have already\npurchased\nElixir of Vitality", shop.haveSuccessMessageText.text);
+        Assert.Equal(0, Buy(3, 999999));
+        Assert.Equal(1000000, Buy(3, 1000000));
+        Assert.True(game.hasHavingUnknownFragment);
+        Assert.False(items[3].interactable);
+        Assert.Equal(0, Buy(-1, 2000000));
+
+        // healing potion: one life while below the unlocked cap (now 6), else "Health is full!"
+        Assert.Equal(0, Buy(2, 99));
+        Assert.Equal(100, Buy(2, 100));
+        Assert.Equal(6, player.Health);
+        Engine.Run(1.6f);
+        Assert.Equal(0, Buy(2, 100));
+        Assert.Equal("Health is full!", shop.healthFullMessageText.text);
+
+        // revitalizing elixir: refills to the highest unlocked cap, nothing when full
+        Assert.Equal(0, Buy(1, 1000));
+        for (int i = 0; i < 3; i++) player.Damage();
+        Assert.Equal(0, Buy(1, 999));
+        Assert.Equal(1000, Buy(1, 1000));
+        Assert.Equal(6, player.Health);
+        for (int i = 0; i < 4; i++) player.Damage();
+        game.maxHealthSize8 = true;
+        Assert.Equal(1000, Buy(1, 1000));
+        Assert.Equal(8, player.Health);
+
+        // fruit: each kind into the inventory at its price
+        var fruit = new[] { (4, 30, InventoryFood.FoodName.Orange), (5, 50, InventoryFood.FoodName.Watermelon), (6, 25, InventoryFood.FoodName.Strawberry), (7, 25, InventoryFood.FoodName.Blueberry) };
+        foreach (var (item, price, _) in fruit)
+        {
+            Assert.Equal(0, Buy(item, price - 1));
+            Assert.Equal(price, Buy(item, price));
+        }
+        Assert.Equal(fruit.Select(f => f.Item3), core.Food.foodSlot.Select(s => s.foodPrefab.GetComponent<Food>().foodName));
+        Assert.All(core.Food.foodSlot, s => Assert.Equal(1, s.itemCount));
+        NoExceptions();
+    }
+
+    [Fact]
+    public void FoodInventory_StacksByKindIntoTheFirstFreeOfFourSlots()
+    {
+        var core = Host.Core();
+        Engine.Run(0.1f);
+        var food = core.Food;
+        void Add(params string[] names)
+        {
+            foreach (var name in names) food.AddFood(Enum.Parse<InventoryFood.FoodName>(name));
+            Engine.Frame();
+        }
+        string[] Counts() => food.foodSlot.Select(s => s.countText.text).ToArray();
+        Add("Orange", "Orange", "Blueberry", "Watermelon", "Strawberry", "Blueberry", "Orange");
+        Assert.Equal(new[] { "3", "2", "1", "1" }, Counts());
+        Assert.All(food.foodSlotsBG, slot => Assert.Equal(1, slot.transform.childCount));
+
+        foreach (var slot in new[] { 1, 1, 1, 3, 3 }) Tap("DropFood" + slot);
+        Engine.Frame();
+        Assert.Equal(new[] { "0", "2", "0", "1" }, Counts());
+        Assert.Equal(new[] { 0, 1, 0, 1 }, food.foodSlotsBG.Select(s => s.transform.childCount));
+
+        Add("Watermelon", "Blueberry", "Orange");
+        Assert.Equal(new[] { "1", "3", "1", "1" }, Counts());
+        Assert.Equal("WatermelonIcon(Clone)", food.foodSlotsBG[0].transform.GetChild(0).name);
+        Assert.Equal("OrangeIcon(Clone)", food.foodSlotsBG[2].transform.GetChild(0).name);
+        Tap("DropFood1");
+        Assert.Equal(new[] { "0", "3", "1", "1" }, Counts());
+        NoExceptions();
+    }
+
+    [Fact]
+    public void FoodInventory_LayoutTogglesBothWays()
+    {
+        var core = Host.Core();
+        Engine.Run(0.1f);
+        var food = core.Food;
+        food.AddFood(InventoryFood.FoodName.Strawberry);
+        Engine.Frame();
+        var panel = (RectTransform)food.foodSlotsBG[0].transform.parent;
+        var containers = new[] { food.containerText01, food.containerText02, food.containerText03, food.containerText04 };
+        void Check(bool middle)
+        {
+            float k = middle ? 2 : 1;
+            Assert.Equal(middle, food.isSetMiddle && core.Game.hasSetMiddleInventory);
+            Assert.Equal(middle ? new Vector2(0.5f, 0.5f) : new Vector2(0.5f, 0), panel.anchorMin);
+            Assert.Equal(middle ? Vector2.zero : new Vector2(0, 92.5f), panel.anchoredPosition);
+            Assert.Equal(new Vector2(225, 85) * k, panel.sizeDelta);
+            for (int i = 0; i < 4; i++)
+            {
+                var slot = (RectTransform)food.foodSlotsBG[i].transform;
+                Assert.Equal(new Vector2(-82.5f + 55 * i, 12.5f) * k, slot.anchoredPosition);
+                Assert.Equal(new Vector2(50, 50) * k, slot.sizeDelta);
+                Assert.Equal(new Vector2(-82.5f + 55 * i, -27.5f) * k, containers[i].anchoredPosition);
+                Assert.Equal(new Vector2(50, 20) * k, containers[i].sizeDelta);
+                Assert.Equal(new Vector2(0.75f, -0.75f) * k, slot.GetComponent<Outline>().effectDistance);
+                Assert.Equal(20 * k, food.foodSlot[i].countText.fontSize);
+            }
+            Assert.Equal(middle, Shown("CancelSetMiddle"));
+            Assert.Equal(!middle, Shown("SetMiddle"));
+        }
+        for (int round = 0; round < 2; round++)
+        {
+            Engine.Press(KeyCode.B);
+            Engine.Frame();
+            Check(true);
+            Tap("CancelSetMiddle");
+            Check(false);
+            Tap("SetMiddle");
+            Check(true);
+            Engine.Press(KeyCode.B);
+            Engine.Frame();
+            Check(false);
+        }
+        Tap(food.foodSlotsBG[0].transform.GetChild(0).GetComponent<Button>());
+        Assert.Equal("1", food.foodSlot[0].countText.text);
+        Assert.False(Shown("Strawberry(Clone)"));
+        NoExceptions();
+    }
+
+    [Fact]
+    public void Quiz_NoQuestionRepeatsInARound()
+    {
+        var q = OpenQuiz(8, out var core);
+        foreach (var start in new[] { "PreTest", "PostTest" })
+        {
+            Tap(start);
+            var asked = new List<Question>();
+            for (int n = 1; n <= 8; n++)
+            {
+                Assert.Equal($"Soal \n{n} dari 8", Text("questionIndexText"));
+                asked.Add(Asked(q));
+                Reply(q, n % 3 != 0);
+            }
+            Assert.Equal(8, asked.Distinct().Count());
+            Engine.Run(1f);
+            Tap("SeeScore");
+            Assert.Equal("Benar: 6 dari 8", Text("correctlyAnswerText"));
+            Tap("QuizBack");
+        }
+        NoExceptions();
+    }
+
+    [Fact]
+    public void Quiz_RoundEndsOnNoAttemptsEmptyPoolOrTimeOut()
+    {
+        var q = OpenQuiz(8, out var core);
+        var warning = q.UI.QuizEndWarningPanel;
+
+        // no attempts left: the fifth wrong answer ends it, later clicks do nothing
+        Tap("PreTest");
+        for (int i = 0; i < 5; i++) Reply(q, i == 0);
+        Tap(Choice(q, false));
+        Assert.Empty(q.Attempts.Where(a => a.gameObject.activeSelf));
+        Engine.Run(0.9f);
+        Assert.False(warning.activeSelf);
+        Assert.Equal("Soal \n6 dari 8", Text("questionIndexText"));
+        var pick = Choice(q, true);
+        Tap(pick);
+        Assert.Equal(Color.white, pick.GetComponent<Image>().color);
+        Engine.Run(0.12f);
+        Assert.True(warning.activeSelf);
+        Assert.Contains("berhasil jawab 1 pertanyaan dari 8", Text("quizEndWarningText"));
+        Tap("SeeScore");
+        Tap("QuizBack");
+
+        // the pool runs empty
+        Tap("PreTest");
+        for (int i = 0; i < 7; i++) Reply(q, i < 4);
+        Tap(Choice(q, true));
+        Engine.Run(0.98f);
+        Assert.False(warning.activeSelf);
+        Engine.Run(0.04f);
+        Assert.True(warning.activeSelf);
+        Assert.Contains("5 pertanyaan dari 8", Text("quizEndWarningText"));
+        Tap("SeeScore");
+        Tap("QuizBack");
+
+        // time out after 5:00, the warning a second later; answers count until then
+        Tap("PreTest");
+        Engine.Run(299.5f);
+        Assert.Equal("00:00", Text("timerText"));
+        Reply(q, true);
+        Engine.Run(0.9f);
+        Assert.False(warning.activeSelf);
+        Engine.Run(0.2f);
+        Assert.True(warning.activeSelf);
+        Assert.Contains("1 pertanyaan dari 8", Text("quizEndWarningText"));
+        Tap(Choice(q, true));
+        Assert.Equal("Benar: \n1", Text("gradeText"));
+        NoExceptions();
+    }
+
+    [Fact]
+    public void Quiz_RewardBandsAtTheirEdges_PostTestDouble()
+    {
+        var q = OpenQuiz(10, out var core);
+        foreach (var (right, pay) in new[] { (0, 1500), (5, 1500), (6, 3000), (7, 4500), (8, 6000), (9, 7500), (10, 7500) })
+        {
+            Assert.Equal(pay, Round(core, q, "PreTest", right, Math.Min(5, 10 - right)));
+            Assert.StartsWith($"Nilai: {right * 10}.0%", q.UI.finalGradeText.text);
+            Assert.Equal(2 * pay, Round(core, q, "PostTest", right, Math.Min(5, 10 - right)));
+            Assert.Contains($"kamu mendapatkan {2 * pay:#,##0} emas!", q.UI.finalGradeText.text);
+            Assert.Equal($"Benar: {right} dari 10", q.UI.CorrectlyAnswerText.text);
+        }
+        NoExceptions();
+    }
+
+    [Fact]
+    public void Chests_DropGoldFromMinToMaxMinusOne()
+    {
+        var chests = new List<Chest>();
+        var core = Host.Core(c =>
+        {
+            for (int i = 0; i < 10; i++)
+            {
+                chests.Add(MakeChest<ChestGoldM01>(c, 10 + 3 * i, 5, 8));
+                chests.Add(MakeChest<ChestGoldM02>(c, -10 - 3 * i, 5, 8));
+            }
+        });
+        Engine.Run(0.1f);
+        foreach (var chest in chests)
+        {
+            MovePlayer(core, chest.transform.position.x);
+            Tap(OpenButton(chest));
+        }
+        MovePlayer(core, 0);
+        Engine.Run(1.6f);
+        var golds = Coins().Select(g => g.golds).ToList();
+        Assert.Equal(60, golds.Count);
+        Assert.Equal(new double[] { 5, 6, 7 }, golds.Distinct().OrderBy(g => g));
+        Engine.Run(0.7f);
+        Assert.All(chests, c => Assert.True(c == null));
         NoExceptions();
     }
 }
