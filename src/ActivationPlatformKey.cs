@@ -46,7 +46,7 @@ public class ActivationPlatformKey : MonoBehaviour
 
             if(_keyPanelNotif != null)
             {
-                _keyText = _keyPanelNotif.GetComponentInChildren<TextMeshProUGUI>();
+                _keyText = _keyPanelNotif.GetComponentInChildren<TextMeshProUGUI>(true);
             }
         }
         // The notice panel is shared by all key scripts, and each one hides it in Start.

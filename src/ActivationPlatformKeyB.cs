@@ -53,7 +53,7 @@ public class ActivationPlatformKeyB : MonoBehaviour
 
             if(_keyPanelNotif != null)
             {
-                _keyText = _keyPanelNotif.GetComponentInChildren<TextMeshProUGUI>();
+                _keyText = _keyPanelNotif.GetComponentInChildren<TextMeshProUGUI>(true);
             }
         }
         _keyPanelNotif.SetActive(false);

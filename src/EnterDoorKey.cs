@@ -27,7 +27,7 @@ public class EnterDoorKey : MonoBehaviour
 
             if(_keyPanelNotif != null)
             {
-                _keyText = _keyPanelNotif.GetComponentInChildren<TextMeshProUGUI>();
+                _keyText = _keyPanelNotif.GetComponentInChildren<TextMeshProUGUI>(true);
             }
         }
         _keyPanelNotif.SetActive(false);

@@ -29,7 +29,7 @@ public class ExitDoorKey : MonoBehaviour
 
             if(_keyPanelNotif != null)
             {
-                _keyText = _keyPanelNotif.GetComponentInChildren<TextMeshProUGUI>();
+                _keyText = _keyPanelNotif.GetComponentInChildren<TextMeshProUGUI>(true);
             }
         }
         _keyPanelNotif.SetActive(false);

@@ -31,7 +31,7 @@ public class LockDoorKey : MonoBehaviour
 
             if(_keyPanelNotif != null)
             {
-                _keyText = _keyPanelNotif.GetComponentInChildren<TextMeshProUGUI>();
+                _keyText = _keyPanelNotif.GetComponentInChildren<TextMeshProUGUI>(true);
             }
         }
         // Without a KeyPanel-tagged object, the Inspector references for the panel and text are

@@ -23,7 +23,7 @@ public class TreasureChamberKey : MonoBehaviour
       _keyPanelNotif = _keyPanel.transform.GetChild(0).gameObject;
       if (_keyPanelNotif != null)
       {
-        _keyText = _keyPanelNotif.GetComponentInChildren<TextMeshProUGUI>();
+        _keyText = _keyPanelNotif.GetComponentInChildren<TextMeshProUGUI>(true);
       }
     }
     // These run even when no object tagged KeyPanel was found, so the scene must provide one with

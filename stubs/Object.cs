@@ -112,6 +112,8 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>() => Engine.InChildren<T>(this);
 
+        public T GetComponentInChildren<T>(bool includeInactive) => Engine.InChildren<T>(this, includeInactive);
+
         public static GameObject Find(string name)
             => Engine.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
 
