@@ -173,4 +173,146 @@ public class WorldTests
         Assert.Empty(Engine.SceneObjects().Where(g => g.tag == "Keys"));
         NoExceptions();
     }
+    static readonly (Func<float, Door> make, Action<bool> key)[] LockedDoors =
+    {
+        (x => SimpleDoor<LockedDoor>(x), v => GameManager.Instance.hasKeyToOpenLockDoor = v),
+        (x => SimpleDoor<ExitDoor>(x), v => GameManager.Instance.hasKeyToOpenExitDoor = v),
+        (x => SimpleDoor<TreasureChamberDoor>(x), v => GameManager.Instance.hasKeyToOpenTreasureChamber = v),
+    };
+
+    [Fact]
+    public void J18_LockedDoors()
+    {
+        var doors = new Door[3];
+        GameObject[] blockers = null;
+        var core = Host.Core(c =>
+        {
+            for (int i = 0; i < 3; i++) doors[i] = LockedDoors[i].make(5 + 5 * i);
+            blockers = new[] { Scenes.Make("Blocker1"), Scenes.Make("Blocker2") };
+            foreach (var b in blockers) b.SetActive(false);
+            var gate = Thing("ExitGate", 20, 1, 1, 3, true, typeof(ExitDoorKeyActivated));
+            Engine.Set(gate.GetComponent<ExitDoorKeyActivated>(), "deactive", blockers);
+        });
+        Engine.Frame();
+        Assert.True(blockers.All(b => b.activeSelf));
+        Walk(core, 20);
+        Assert.True(blockers.All(b => b != null) && GameObject.Find("ExitGate") != null);
+
+        for (int i = 0; i < 3; i++)
+        {
+            var d = doors[i];
+            float x = 5 + 5 * i, gap = x - 2.5f;
+            Walk(core, gap);
+            Assert.False(d.lockedPanel.activeSelf || d.confirmPanel.activeSelf || d.canvas.activeSelf);
+            Walk(core, x);
+            Assert.True(d.lockedPanel.activeSelf);
+            Assert.Equal("The door is inactive. You need a key to activate it!", d.lockedText.text);
+            Engine.Run(2.4f);
+            Assert.True(d.lockedPanel.activeSelf);
+            Engine.Run(0.2f);
+            Assert.False(d.lockedPanel.activeSelf);
+
+            Walk(core, gap);
+            LockedDoors[i].key(true);
+            Walk(core, x);
+            Assert.True(d.canvas.activeSelf && d.activate.gameObject.activeSelf);
+            Press(KeyCode.F);
+            Assert.True(d.confirmPanel.activeSelf);
+            Assert.False(d.canvas.activeSelf);
+            Assert.Equal("Would you like to activate the door?", d.confirmText.text);
+            Press(KeyCode.Y);
+            Assert.False(d.confirmPanel.activeSelf);
+            Assert.Equal("KeyOpenDoor", d.Last);
+            Assert.Equal(i + 1, Played(core, "doorActivatingSound"));
+            Engine.AnimationEvent(d.obj, "EventPlayOpenLockedDoor");
+
+            Walk(core, gap);
+            Assert.Equal("CloseDoor", d.Last);
+            Walk(core, x);
+            Assert.Equal("OpenDoor", d.Last);
+            Assert.False(d.canvas.activeSelf || d.confirmPanel.activeSelf);
+            Walk(core, gap);
+            Assert.Equal(4 * (i + 1), Played(core, "doorOpenCloseSound"));
+        }
+
+        Walk(core, 20);
+        Engine.Frame();
+        Assert.True(blockers.All(b => b == null) && GameObject.Find("ExitGate") == null);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void J19_CastleEntrance()
+    {
+        Door d = null;
+        EnterDoor door = null;
+        var core = Host.Core(c =>
+        {
+            d = CastleDoor(10, out door);
+            Key<EnterDoorKey>(19, "firstDoorKeySprite");
+        });
+        Engine.Frame();
+        Assert.Equal("FirstDoor_IDLE", d.anim.State);
+        Walk(core, 7);
+        Assert.False(door.isPlayerInsideCastle);
+        Walk(core, 10);
+        Assert.Equal("OpenDoor", d.Last);
+        Assert.True(door.isDoorOpen);
+        Assert.Equal(1, Played(core, "doorOpenCloseSound"));
+        Walk(core, 11.5f);
+        Assert.Equal("CloseDoor", d.Last);
+        Walk(core, 13);
+        Assert.True(door.isPlayerInsideCastle);
+
+        // deeper in without the key: the lock trigger traps the player
+        Walk(core, 16);
+        Assert.Equal("CloseDoorLocked", d.Last);
+        Assert.True(door.isLocked && door.isTrapMessageShown);
+        Assert.True(d.lockedPanel.activeSelf);
+        Assert.Equal("You have been trapped! Find the key to unlock the door!", d.lockedText.text);
+        Engine.Run(2.9f);
+        Assert.True(d.lockedPanel.activeSelf);
+        Engine.Run(0.2f);
+        Assert.False(d.lockedPanel.activeSelf);
+        Walk(core, 10);
+        Assert.True(d.lockedPanel.activeSelf);
+        Assert.Equal("The door is locked. Find the key to unlock it!", d.lockedText.text);
+        Assert.False(d.canvas.activeSelf);
+
+        // the key, then the door from inside: activate, confirm, open
+        Walk(core, 19);
+        Assert.True(GameManager.Instance.hasKeyToOpenEnterDoor);
+        Walk(core, 13);
+        Walk(core, 11.5f);
+        Walk(core, 10);
+        Assert.True(d.canvas.activeSelf);
+        Assert.True(Engine.Click(d.activate));
+        Assert.True(d.confirmPanel.activeSelf);
+        Assert.Equal("Do you want to open the door?", d.confirmText.text);
+        Assert.True(Engine.Click(d.confirm));
+        Assert.False(d.confirmPanel.activeSelf);
+        Assert.True(door.isUnlocked && door.isDoorOpen);
+        Assert.Equal("OpenDoor", d.Last);
+        Walk(core, 7);
+        Assert.Equal("CloseDoor", d.Last);
+        Assert.False(door.isPlayerInsideCastle);
+        Walk(core, 10);
+        Assert.Equal("OpenDoor", d.Last);
+        Assert.Equal(1, d.anim.Triggers.Count(t => t == "CloseDoorLocked"));
+        NoExceptions();
+    }
+
+    [Fact]
+    public void J20_CommonDoor()
+    {
+        var core = Host.Core(c => Thing("CommonDoor", 5, 1, 1, 3, true, typeof(Animator), typeof(CommonDoor)));
+        var anim = GameObject.Find("CommonDoor").GetComponent<Animator>();
+        Walk(core, 5);
+        Assert.Equal(new[] { "OpenDoor" }, anim.Triggers);
+        Assert.Equal(1, Played(core, "doorOpenCloseSound"));
+        Walk(core, 0);
+        Assert.Equal(new[] { "OpenDoor", "CloseDoor" }, anim.Triggers);
+        Assert.Equal(2, Played(core, "doorOpenCloseSound"));
+        NoExceptions();
+    }
 }
