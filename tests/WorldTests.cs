@@ -315,4 +315,170 @@ public class WorldTests
         Assert.Equal(2, Played(core, "doorOpenCloseSound"));
         NoExceptions();
     }
+    class Gadget
+    {
+        public GameObject obj, warning, confirmPanel, hudImage;
+        public GameObject[] platforms;
+        public TextMeshProUGUI warningText;
+        public Button yes, no;
+        public SpriteRenderer sprite;
+        public Sprite on = new Sprite { name = "GadgetOn" };
+    }
+
+    /// <summary>An activation gadget at x (solid), its panels, two platforms and its HUD image.</summary>
+    static Gadget MakeGadget(Core core, float x, Type type, string hudField, Func<Component, (UnityEngine.Events.UnityAction yes, UnityEngine.Events.UnityAction no)> buttons)
+    {
+        var g = new Gadget { obj = Thing(type.Name, x, 1, 1, 2, false) };
+        g.sprite = Scenes.Make("Sprite", g.obj.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+        var script = g.obj.AddComponent(type);
+        var ui = Scenes.UI(type.Name + "UI", null, typeof(Canvas)).transform;
+        g.warning = Scenes.UI("Warning", ui, typeof(Image));
+        g.warningText = Scenes.Text("WarningText", g.warning.transform);
+        g.confirmPanel = Scenes.UI("ConfirmActivation", ui, typeof(Image));
+        var (yes, no) = buttons(script);
+        g.yes = Scenes.Button("Yes", g.confirmPanel.transform, yes);
+        g.no = Scenes.Button("No", g.confirmPanel.transform, no);
+        g.platforms = new[] { Scenes.Make("Platform1"), Scenes.Make("Platform2") };
+        g.hudImage = Scenes.UI(hudField, core.hud.transform, typeof(Image));
+        var keyIcons = GameObject.FindWithTag("KeyActivation");
+        Engine.Set(script, "activationSprite", g.on);
+        Engine.Set(script, "deactivationSprite", new Sprite { name = "GadgetOff" });
+        Engine.Set(script, "keyImage", keyIcons.transform.GetChild(type == typeof(ActivationPlatformA) ? 0 : 1).GetComponent<Image>());
+        Engine.Set(script, "warningPanelDeactivated", g.warning);
+        Engine.Set(script, "_warningDeactivationText", g.warningText);
+        Engine.Set(script, "confirmationActivatingPanel", g.confirmPanel);
+        Engine.Set(script, "_platforms", g.platforms);
+        Engine.Set(script, hudField, g.hudImage);
+        Engine.Set(script, "_soundManager", core.Sound);
+        return g;
+    }
+
+    [Fact]
+    public void J21_ActivationPlatforms()
+    {
+        var gadgets = new Gadget[2];
+        GameObject imageB = null;
+        var core = Host.Core(c =>
+        {
+            gadgets[0] = MakeGadget(c, 5, typeof(ActivationPlatformA), "_imageAActivationPlatformA",
+                s => (((ActivationPlatformA)s).ActivatedPlatform, ((ActivationPlatformA)s).CancelActivating));
+            var a = gadgets[0].obj.GetComponent<ActivationPlatformA>();
+            Engine.Set(a, "keyActivationImage", GameObject.FindWithTag("KeyActivation"));
+            Engine.Set(a, "_imageBActivationPlatformA", imageB = Scenes.UI("PlatformAImageB", c.hud.transform, typeof(Image)));
+            gadgets[1] = MakeGadget(c, 15, typeof(ActivationPlatformB), "_imageAActivationPlatformB",
+                s => (((ActivationPlatformB)s).ActivatedPlatform, ((ActivationPlatformB)s).CancelActivating));
+            Key<ActivationPlatformKey>(8);
+            Key<ActivationPlatformKeyB>(18);
+        });
+        Engine.Frame();
+        var keyIcons = GameObject.FindWithTag("KeyActivation");
+        for (int i = 0; i < 2; i++)
+        {
+            var g = gadgets[i];
+            float x = 5 + 10 * i;
+            Assert.True(g.platforms.All(p => !p.activeSelf));
+            Assert.Equal("GadgetOff", g.sprite.sprite.name);
+            Assert.False(g.hudImage.activeSelf);
+
+            Walk(core, x);
+            Assert.True(g.warning.activeSelf && g.warningText.gameObject.activeSelf);
+            Assert.Equal("You need a key to activate the platform!", g.warningText.text);
+            Assert.False(g.confirmPanel.activeSelf);
+            Engine.Run(1.4f);
+            Assert.True(g.warning.activeSelf);
+            Engine.Run(0.2f);
+            Assert.False(g.warning.activeSelf);
+
+            Walk(core, x + 3);
+            var keyImage = keyIcons.transform.GetChild(i).GetComponent<Image>();
+            Assert.True(keyImage.enabled);
+            Walk(core, x);
+            Assert.True(g.confirmPanel.activeSelf);
+            Assert.True(Engine.Click(g.no));
+            Assert.False(g.confirmPanel.activeSelf);
+            Assert.True(g.platforms.All(p => !p.activeSelf));
+
+            Walk(core, x - 3);
+            Walk(core, x);
+            Assert.True(Engine.Click(g.yes));
+            Assert.False(g.confirmPanel.activeSelf);
+            Assert.True(g.platforms.All(p => p.activeSelf));
+            Assert.Same(g.on, g.sprite.sprite);
+            Assert.True(g.hudImage.activeSelf);
+            Assert.False(keyImage.enabled);
+            Assert.Equal(i + 1, Played(core, "GadgetActivatingSound"));
+
+            Walk(core, x - 3);
+            Walk(core, x);
+            Assert.False(g.confirmPanel.activeSelf || g.warning.activeSelf);
+        }
+        Assert.False(keyIcons.activeSelf);
+        Assert.False(imageB.activeSelf);
+        NoExceptions();
+    }
+
+    /// <summary>A platform on points (a, y) and (b, y): a solid top and a rider trigger above it, two lights.</summary>
+    static GameObject Platform<T>(float a, float b, float y, out GameObject[] lights) where T : Component
+    {
+        var p = Thing(typeof(T).Name, a, y, 3, 0.5f, false);
+        Scenes.Box(p, 3, 0.5f, true).offset = new Vector2(0, 0.5f);
+        lights = new[] { Scenes.Make("Light1", p.transform), Scenes.Make("Light2", p.transform) };
+        var script = p.AddComponent<T>();
+        Engine.Set(script, "_pointA", Thing("PointA", a, y, 0.1f, 0.1f, true).transform);
+        Engine.Set(script, "_pointB", Thing("PointB", b, y, 0.1f, 0.1f, true).transform);
+        return p;
+    }
+
+    static void Board(Core core, GameObject platform)
+    {
+        core.player.transform.position = platform.transform.position + new Vector3(0, 1.25f);
+        Engine.Frame(2);
+    }
+
+    [Fact]
+    public void J22_MovingPlatforms()
+    {
+        GameObject one = null, two = null;
+        GameObject[] lights1 = null, lights2 = null;
+        var core = Host.Core(c =>
+        {
+            one = Platform<MovingPlatformType01>(5, 9, 3, out lights1);
+            Engine.Set(one.GetComponent<MovingPlatformType01>(), "_platformLight", lights1.ToList());
+            foreach (var l in lights1) l.SetActive(false);
+            two = Platform<MovingPlatformType02>(20, 24, 3, out lights2);
+            Engine.Set(two.GetComponent<MovingPlatformType02>(), "_platformLight", lights2);
+        });
+        Engine.Frame();
+        Assert.True(lights1.All(l => l.activeSelf));
+        Assert.False(lights2.Any(l => l.activeSelf));
+        Engine.Run(2f);
+        Assert.Equal(7f, one.transform.position.x, 1);
+        Assert.Equal(20f, two.transform.position.x, 3);
+        Engine.Run(2.5f);
+        Assert.InRange(one.transform.position.x, 8.3f, 8.8f);
+        Assert.Equal(3f, one.transform.position.y, 3);
+
+        Board(core, one);
+        Assert.Same(one.transform, core.player.transform.parent);
+        Assert.Equal(1, Played(core, "platformActivatedSound"));
+        Walk(core, 0);
+        Assert.Null(core.player.transform.parent);
+        Assert.Equal(1, Played(core, "platformDeactivatedSound"));
+        Assert.False(lights1.Any(l => l.activeSelf));
+        Board(core, one);
+        Assert.True(lights1.All(l => l.activeSelf));
+        Walk(core, 0);
+
+        Board(core, two);
+        Assert.Same(two.transform, core.player.transform.parent);
+        Engine.Run(1f);
+        Assert.Equal(21f, two.transform.position.x, 1);
+        Assert.False(lights2.Any(l => l.activeSelf));
+        Walk(core, 0);
+        var stop = two.transform.position.x;
+        Assert.True(lights2.All(l => l.activeSelf));
+        Engine.Run(1f);
+        Assert.Equal(stop, two.transform.position.x, 3);
+        NoExceptions();
+    }
 }
