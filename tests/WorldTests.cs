@@ -481,4 +481,188 @@ public class WorldTests
         Assert.Equal(stop, two.transform.position.x, 3);
         NoExceptions();
     }
+    [Fact]
+    public void J23_FallingAndResetPlatforms()
+    {
+        GameObject falling = null, snap = null, glide = null, resetButton = null, confirmPanel = null, on = null, off = null, on2 = null;
+        Button confirm = null, cancel = null;
+        var core = Host.Core(c =>
+        {
+            falling = Thing("FallingPlatform", 5, 3, 2, 0.5f, false, typeof(Rigidbody2D));
+            falling.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+            Scenes.Box(falling, 2, 0.5f, true).offset = new Vector2(0, 0.5f);
+            falling.AddComponent<FalldownPlatformType01>();
+            Thing("Spikes", 5, 0.25f, 2, 0.5f, false, typeof(Spikes)).tag = "Spikes";
+
+            var ui = Scenes.UI("ResetUI", null, typeof(Canvas)).transform;
+            var reset = Thing("ResetGadget", 10, 1, 1, 2, true, typeof(ResetPlatform)).GetComponent<ResetPlatform>();
+            resetButton = Scenes.Button("Reset", ui, reset.Reset).gameObject;
+            confirmPanel = Scenes.UI("ResetConfirm", ui);
+            confirm = Scenes.Button("ConfirmReset", confirmPanel.transform, reset.ResetConfirm);
+            cancel = Scenes.Button("CancelReset", confirmPanel.transform, reset.ResetCancel);
+            resetButton.SetActive(false);
+            confirmPanel.SetActive(false);
+            snap = Scenes.Make("SnapPlatform");
+            snap.transform.position = new Vector3(14, 3);
+            ResetGadget(reset, snap, 12, out on, out off);
+            Engine.Set(reset, "buttonReset", resetButton);
+            Engine.Set(reset, "buttonResetConfirm", confirmPanel);
+            Engine.Set(reset, "_soundManager", c.Sound);
+
+            var back = Thing("GlideGadget", 20, 1, 1, 2, true, typeof(ResetPlatformT02B)).GetComponent<ResetPlatformT02B>();
+            glide = Scenes.Make("GlidePlatform");
+            glide.transform.position = new Vector3(24, 3);
+            ResetGadget(back, glide, 22, out on2, out _);
+        });
+        Engine.Frame();
+
+        Board(core, falling);
+        Engine.Run(0.3f);
+        Assert.Equal(RigidbodyType2D.Kinematic, falling.GetComponent<Rigidbody2D>().bodyType);
+        Assert.Equal(3f, falling.transform.position.y, 3);
+        Walk(core, 0);
+        Engine.Run(0.3f);
+        Assert.Equal(RigidbodyType2D.Dynamic, falling.GetComponent<Rigidbody2D>().bodyType);
+        Assert.True(falling.transform.position.y < 3f);
+        Engine.Run(1f);
+        Assert.True(falling == null);
+
+        Walk(core, 10);
+        Assert.True(on.activeSelf && resetButton.activeSelf);
+        Assert.False(off.activeSelf);
+        Assert.True(Engine.Click("Reset"));
+        Assert.False(resetButton.activeSelf);
+        Assert.True(Engine.Click(cancel));
+        Assert.False(confirmPanel.activeSelf);
+        Assert.Equal(14f, snap.transform.position.x, 3);
+        Walk(core, 7);
+        Assert.True(off.activeSelf && !on.activeSelf && !resetButton.activeSelf);
+        Walk(core, 10);
+        Assert.True(Engine.Click("Reset"));
+        Assert.True(Engine.Click(confirm));
+        Assert.Equal(new Vector3(12, 3), snap.transform.position);
+        Assert.False(confirmPanel.activeSelf);
+        Assert.Equal(1, Played(core, "callResetPlatformSound"));
+
+        Walk(core, 20);
+        Assert.True(on2.activeSelf);
+        Engine.Run(1f);
+        Assert.Equal(23f, glide.transform.position.x, 1);
+        Engine.Run(1.2f);
+        Assert.InRange(glide.transform.position.x, 22f, 22.05f);
+        Walk(core, 17);
+        Assert.False(on2.activeSelf);
+        NoExceptions();
+    }
+
+    static void ResetGadget(Component reset, GameObject platform, float home, out GameObject on, out GameObject off)
+    {
+        on = Scenes.Make("LightOn", reset.transform);
+        on.SetActive(false);
+        off = Scenes.Make("LightOff", reset.transform);
+        Engine.Set(reset, "gadgetPlatformlightOn", on);
+        Engine.Set(reset, "gadgetPlatformlightOff", off);
+        Engine.Set(reset, "platform", platform);
+        var point = Scenes.Make("ResetPoint");
+        point.transform.position = new Vector3(home, 3);
+        Engine.Set(reset, "resetPosition", point.transform);
+    }
+
+    static GameObject MakePortal(Core core, float x, float destination)
+    {
+        var portal = Thing("Portal", x, 1, 1, 2, true);
+        Scenes.Make("PortalSprite", portal.transform, typeof(SpriteRenderer), typeof(Animator));
+        Scenes.Make("PortalLight", portal.transform);
+        var canvas = Scenes.UI("TeleportCanvas", portal.transform, typeof(Canvas));
+        Scenes.Button("Teleport", canvas.transform);
+        portal.AddComponent<PortalAnim>();
+        var script = portal.AddComponent<Portal>();
+        var target = Scenes.Make("Destination");
+        target.transform.position = new Vector3(destination, 1);
+        Engine.Set(script, "destinationPortal", target.transform);
+        Engine.Set(script, "_soundManager", core.Sound);
+        return portal;
+    }
+
+    [Fact]
+    public void J24_Portal()
+    {
+        GameObject portal = null;
+        var core = Host.Core(c => portal = MakePortal(c, 5, 30));
+        var canvas = portal.transform.GetChild(2).gameObject;
+        var anim = portal.transform.GetChild(0).GetComponent<Animator>();
+        Engine.Frame();
+        Assert.False(canvas.activeSelf);
+
+        Walk(core, 5);
+        Assert.True(canvas.activeSelf);
+        Assert.Equal(new[] { "Scaling_Big" }, anim.Triggers);
+        Assert.Equal(1, Played(core, "portalOpenSound"));
+        Press(KeyCode.F);
+        Assert.Equal("Scaling_Small", anim.Triggers.Last());
+        Assert.Equal(1, Played(core, "portalButtonSound"));
+        Assert.Equal(1, Played(core, "portalTeleportSound"));
+        Engine.Run(1.7f);
+        Assert.Equal(5f, core.player.transform.position.x, 3);
+        Engine.Run(0.1f);
+        Assert.Equal(new Vector3(30, 1), core.player.transform.position);
+        Engine.Frame();
+        Assert.False(canvas.activeSelf);
+        Assert.Equal(new[] { "Scaling_Big", "Scaling_Small", "Scaling_Small" }, anim.Triggers);
+
+        Walk(core, 5);
+        Assert.True(Engine.Click("Teleport"));
+        Engine.Run(1.8f);
+        Assert.Equal(30f, core.player.transform.position.x, 3);
+        Assert.Equal(2, Played(core, "portalOpenSound"));
+        Assert.Equal(2, Played(core, "portalTeleportSound"));
+        NoExceptions();
+    }
+
+    [Fact]
+    public void J25_WalkingObstacle()
+    {
+        GameObject obstacle = null;
+        var core = Host.Core(c =>
+        {
+            Engine.AddNavMeshArea(new Vector3(5, 0), new Vector3(15, 2));
+            obstacle = Scenes.Make("Obstacle", null, typeof(UnityEngine.AI.NavMeshAgent), typeof(ObstacleWalking));
+            obstacle.transform.position = new Vector3(12, 1);
+            var home = Scenes.Make("ObstacleStart");
+            home.transform.position = new Vector3(12, 1);
+            Engine.Set(obstacle.GetComponent<ObstacleWalking>(), "target", c.player.transform);
+            Engine.Set(obstacle.GetComponent<ObstacleWalking>(), "initialPosition", home.transform);
+        });
+        Engine.Run(1f);
+        Assert.Equal(new Vector3(12, 1), obstacle.transform.position);
+        Assert.False(obstacle.GetComponent<UnityEngine.AI.NavMeshAgent>().updateRotation);
+
+        Walk(core, 6);
+        Engine.Run(0.5f);
+        Assert.InRange(obstacle.transform.position.x, 10f, 10.4f);
+        Engine.Run(2f);
+        Assert.Equal(6f, obstacle.transform.position.x, 2);
+
+        Walk(core, 0);
+        Engine.Run(1f);
+        Assert.InRange(obstacle.transform.position.x, 9.3f, 9.7f);
+        Engine.Run(1f);
+        Assert.Equal(new Vector3(12, 1), obstacle.transform.position);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void J26_Win()
+    {
+        var core = Host.Core(c => Thing("Goal", 40, 1, 1, 2, true, typeof(Win)));
+        Walk(core, 20);
+        Assert.Equal("Test", Engine.ActiveSceneName);
+        Walk(core, 40);
+        Engine.Frame();
+        Assert.Equal("WinScene", Engine.ActiveSceneName);
+        Assert.True(Engine.Click("MainMenu"));
+        Engine.Frame();
+        Assert.Equal("MainMenu", Engine.ActiveSceneName);
+        NoExceptions();
+    }
 }
