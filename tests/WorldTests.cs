@@ -665,4 +665,188 @@ public class WorldTests
         Assert.Equal("MainMenu", Engine.ActiveSceneName);
         NoExceptions();
     }
+    [Fact]
+    public void KeySlots_FirstFreeSlotTaken_FullSlotsLeaveTheKey()
+    {
+        var core = Host.Core(c =>
+        {
+            c.Keys.isFull[0] = c.Keys.isFull[2] = true;
+            Key<LockDoorKey>(3, "keySprite");
+            Key<TreasureChamberKey>(6, "treasureChamberKeySprite");
+            Key<ExitDoorKey>(9, "exitDoorKeySprite");
+            Key<ActivationPlatformKey>(12);
+        });
+        Engine.Frame();
+        var slots = core.Keys.keySlots;
+        Walk(core, 3);
+        Assert.Equal(new[] { 0, 1, 0, 0 }, slots.Select(k => k.transform.childCount));
+        Walk(core, 6);
+        Assert.Equal(new[] { 0, 1, 0, 1 }, slots.Select(k => k.transform.childCount));
+        Assert.True(core.Keys.isFull.All(f => f));
+        Engine.Run(2.6f);
+
+        var notice = core.keyPanel.transform.GetChild(0).gameObject;
+        Walk(core, 9);
+        Walk(core, 7.5f);
+        Walk(core, 9);
+        Assert.False(GameManager.Instance.hasKeyToOpenExitDoor);
+        Assert.NotNull(GameObject.Find("ExitDoorKey"));
+        Assert.False(notice.activeSelf);
+        Assert.Equal(2, Played(core, "keyPickupSound"));
+        Assert.Equal(new[] { 0, 1, 0, 1 }, slots.Select(k => k.transform.childCount));
+
+        Walk(core, 12);
+        Assert.True(GameManager.Instance.hasKeyActivatePlatformA);
+        Assert.True(notice.activeSelf);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void Doors_ThreeEntryOutcomes_KeyboardConfirmNeedsF()
+    {
+        var doors = new Door[3];
+        var core = Host.Core(c =>
+        {
+            for (int i = 0; i < 3; i++) doors[i] = LockedDoors[i].make(5 + 5 * i);
+        });
+        Engine.Frame();
+        for (int i = 0; i < 3; i++)
+        {
+            var d = doors[i];
+            float x = 5 + 5 * i, gap = x - 2.5f;
+            // no key: the message, no button, F does nothing
+            Walk(core, x);
+            Press(KeyCode.F);
+            Assert.True(d.lockedPanel.activeSelf);
+            Assert.False(d.canvas.activeSelf || d.confirmPanel.activeSelf);
+            Walk(core, gap);
+            Engine.Run(2.5f);
+
+            // key, not activated: the button; the clicked panel ignores Y and T
+            LockedDoors[i].key(true);
+            Press(KeyCode.F);
+            Assert.False(d.confirmPanel.activeSelf);
+            Walk(core, x);
+            Assert.False(d.lockedPanel.activeSelf);
+            Assert.True(Engine.Click(d.activate));
+            Press(KeyCode.Y);
+            Press(KeyCode.T);
+            Assert.True(d.confirmPanel.activeSelf);
+            Assert.Empty(d.anim.Triggers);
+            Assert.True(Engine.Click(d.cancel));
+            Press(KeyCode.F);
+            Assert.False(d.confirmPanel.activeSelf);
+
+            // F, then T cancels; F, then the confirm button activates
+            Walk(core, gap);
+            Walk(core, x);
+            Press(KeyCode.F);
+            Press(KeyCode.T);
+            Assert.False(d.confirmPanel.activeSelf);
+            Assert.Empty(d.anim.Triggers);
+            Walk(core, gap);
+            Walk(core, x);
+            Press(KeyCode.F);
+            Assert.True(Engine.Click(d.confirm));
+            Assert.Equal(new[] { "KeyOpenDoor" }, d.anim.Triggers);
+
+            // key, activated: opens on entry, no button, F does nothing
+            Walk(core, gap);
+            Walk(core, x);
+            Press(KeyCode.F);
+            Assert.Equal(new[] { "KeyOpenDoor", "CloseDoor", "OpenDoor" }, d.anim.Triggers);
+            Assert.False(d.canvas.activeSelf || d.confirmPanel.activeSelf || d.lockedPanel.activeSelf);
+            Walk(core, gap);
+        }
+        NoExceptions();
+    }
+
+    [Fact]
+    public void CastleTrap_FiresOnce_AndNeverWithTheKey()
+    {
+        var cases = new (bool key, float[] path, int fires)[]
+        {
+            (false, new[] { 7, 10, 11.5f, 13, 16, 13, 11.5f, 10, 11.5f, 16 }, 4),  // the lock trigger
+            (false, new[] { 7, 10, 11.5f, 13, 10, 11.5f, 16, 10, 11.5f, 16 }, 5),  // leaving the door inward
+            (true, new[] { 7, 10, 11.5f, 13, 16, 10, 11.5f }, -1),
+        };
+        foreach (var (key, path, fires) in cases)
+        {
+            Door d = null;
+            var core = Host.Core(c => d = CastleDoor(10, out _));
+            GameManager.Instance.hasKeyToOpenEnterDoor = key;
+            Engine.Frame();
+            for (int step = 0; step < path.Length; step++)
+            {
+                Walk(core, path[step]);
+                bool fired = fires >= 0 && step >= fires;
+                Assert.Equal(fired ? 1 : 0, d.anim.Triggers.Count(t => t == "CloseDoorLocked"));
+                if (step == fires) Assert.Equal("You have been trapped! Find the key to unlock the door!", d.lockedText.text);
+            }
+            NoExceptions();
+        }
+    }
+
+    [Fact]
+    public void Platforms_CarryTheRider_AndReleaseWhenSteppedOff()
+    {
+        GameObject one = null, two = null;
+        var core = Host.Core(c =>
+        {
+            one = Platform<MovingPlatformType01>(5, 9, 3, out _);
+            two = Platform<MovingPlatformType02>(20, 24, 3, out _);
+        });
+        Engine.Frame();
+        foreach (var p in new[] { one, two })
+        {
+            Board(core, p);
+            var offset = core.player.transform.position - p.transform.position;
+            for (int i = 0; i < 6; i++)
+            {
+                Engine.Run(1f);
+                Assert.Equal(offset, core.player.transform.position - p.transform.position);
+            }
+            Engine.Hold(KeyCode.LeftArrow);
+            for (int i = 0; i < 50 && core.player.transform.parent != null; i++) Engine.Frame();
+            Engine.Release(KeyCode.LeftArrow);
+            Assert.Null(core.player.transform.parent);
+            Engine.Run(1f);
+            var x = core.player.transform.position.x;
+            var px = p.transform.position.x;
+            Assert.Equal(1f, core.player.transform.position.y, 2);
+            Engine.Run(0.5f);
+            Assert.Equal(x, core.player.transform.position.x, 3);
+            if (p == one) Assert.NotEqual(px, p.transform.position.x, 1);
+            else Assert.Equal(px, p.transform.position.x, 3);
+        }
+
+        // Type02 carries on along the leg it was on (it had passed B and was heading back to A)
+        var before = two.transform.position.x;
+        Board(core, two);
+        Engine.Run(0.5f);
+        Assert.Equal(before - 0.5f, two.transform.position.x, 1);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void Portal_ButtonAndFOnlyWithinHalfAUnitAcrossAndTwoUp()
+    {
+        GameObject portal = null;
+        var core = Host.Core(c => portal = MakePortal(c, 5, 30));
+        var canvas = portal.transform.GetChild(2).gameObject;
+        Walk(core, 5);
+        var player = core.player.transform.position;
+        var cases = new (float dx, float dy, bool shown)[] { (0.4f, 0, true), (-0.4f, 1.9f, true), (0.6f, 0, false), (-0.6f, 0, false), (0, 2.1f, false), (0, -2.1f, false) };
+        foreach (var (dx, dy, shown) in cases)
+        {
+            portal.transform.position = player + new Vector3(dx, dy);
+            Engine.Frame();
+            Assert.Equal(shown, canvas.activeSelf);
+            Press(KeyCode.F);
+            Engine.Run(2f);
+            Assert.Equal(shown ? 30f : player.x, core.player.transform.position.x, 3);
+            core.player.transform.position = player;
+        }
+        NoExceptions();
+    }
 }
