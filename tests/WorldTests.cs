@@ -140,7 +140,6 @@ public class WorldTests
             Key<ActivationPlatformKey>(15);
             Key<ActivationPlatformKeyB>(18);
         });
-        Engine.Frame();
         var notice = core.keyPanel.transform.GetChild(0).gameObject;
         var text = notice.transform.GetChild(0).GetComponent<TextMeshProUGUI>();
         var icons = GameObject.FindWithTag("KeyActivation").transform;
@@ -182,7 +181,6 @@ public class WorldTests
             foreach (var b in blockers) b.SetActive(false);
             Wire(Thing("ExitGate", 20, 1, 1, 3, true, typeof(ExitDoorKeyActivated)).GetComponent<ExitDoorKeyActivated>(), ("deactive", blockers));
         });
-        Engine.Frame();
         Shown(blockers);
         Walk(core, 20);
         Assert.True(blockers.All(b => b != null) && GameObject.Find("ExitGate") != null);
@@ -234,7 +232,6 @@ public class WorldTests
             d = CastleDoor(10, out door);
             Key<EnterDoorKey>(19, "firstDoorKeySprite");
         });
-        Engine.Frame();
         Assert.Equal("FirstDoor_IDLE", d.anim.State);
         Walk(core, 7, 10);
         Assert.False(door.isPlayerInsideCastle);
@@ -330,7 +327,6 @@ public class WorldTests
             Key<ActivationPlatformKey>(8);
             Key<ActivationPlatformKeyB>(18);
         });
-        Engine.Frame();
         var keyIcons = GameObject.FindWithTag("KeyActivation");
         for (int i = 0; i < 2; i++)
         {
@@ -396,7 +392,6 @@ public class WorldTests
             two = Platform<MovingPlatformType02>(20, 24, 3, out lights2);
             Wire(two.GetComponent<MovingPlatformType02>(), ("_platformLight", lights2));
         });
-        Engine.Frame();
         Shown(lights1);
         Hidden(lights2);
         Engine.Run(2f);
@@ -451,7 +446,6 @@ public class WorldTests
             var back = Thing("GlideGadget", 20, 1, 1, 2, true, typeof(ResetPlatformT02B)).GetComponent<ResetPlatformT02B>();
             lights2 = ResetGadget(back, glide = Child("GlidePlatform", null, 24, 3), 22);
         });
-        Engine.Frame();
         var body = falling.GetComponent<Rigidbody2D>();
 
         Board(core, falling);
@@ -594,7 +588,6 @@ public class WorldTests
             Key<TreasureChamberKey>(6, "treasureChamberKeySprite");
             Key<ExitDoorKey>(9, "exitDoorKeySprite");
         });
-        Engine.Frame();
         var slots = core.Keys.keySlots;
         var notice = core.keyPanel.transform.GetChild(0).gameObject;
         Walk(core, 3);
@@ -684,7 +677,6 @@ public class WorldTests
             one = Platform<MovingPlatformType01>(5, 9, 3, out _);
             two = Platform<MovingPlatformType02>(20, 24, 3, out _);
         });
-        Engine.Frame();
         var player = core.player.transform;
         foreach (var p in new[] { one, two })
         {
