@@ -225,8 +225,8 @@ public static class Scenes
         var buttons = new RectTransform[4];
         for (int i = 0; i < 4; i++)
         {
-            food.foodSlotsBG[i] = UI("FoodSlot" + (i + 1), panel.transform, typeof(Image), typeof(Outline), typeof(Shadow));
-            var container = UI("FoodCount" + (i + 1), panel.transform, typeof(Outline), typeof(Shadow));
+            food.foodSlotsBG[i] = UI("FoodSlot" + (i + 1), panel.transform, typeof(Image), typeof(Shadow), typeof(Outline));
+            var container = UI("FoodCount" + (i + 1), panel.transform, typeof(Shadow), typeof(Outline));
             containers[i] = (RectTransform)container.transform;
             var drop = Button("DropFood" + (i + 1), container.transform);
             buttons[i] = (RectTransform)drop.transform;
