@@ -40,7 +40,7 @@ namespace UnityEngine.Events
 
         internal override UnityEventBase CopyWith(Func<object, object> remap)
         {
-            var copy = new UnityEvent();
+            var copy = (UnityEvent)Activator.CreateInstance(GetType());
             foreach (var l in listeners) copy.listeners.Add(Rebind(l, remap));
             return copy;
         }
@@ -60,7 +60,7 @@ namespace UnityEngine.Events
 
         internal override UnityEventBase CopyWith(Func<object, object> remap)
         {
-            var copy = new UnityEvent<T0>();
+            var copy = (UnityEvent<T0>)Activator.CreateInstance(GetType());
             foreach (var l in listeners) copy.listeners.Add(Rebind(l, remap));
             return copy;
         }
