@@ -590,7 +590,7 @@ public class TutorialTests
         Engine.Run(0.4f);
         Paused(false);
         Hidden("tutorialFinishPanel");
-        Go(50);
+        Go(50);                                                 // the gold trigger checks its start flag only
         Next("goldFinishButton");
         Go(45);
         Go(50);
