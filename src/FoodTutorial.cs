@@ -44,10 +44,10 @@ public class FoodTutorial : MonoBehaviour
         if (!GameManager.Instance.hasFinishFoodTutorial)
         {
             // Initial setup FoodTutorial
-            // The animator is looked up from the first Canvas under the food tutorial object, before
-            // it is hidden; this throws if no Canvas or Animator is found there.
-            _foodTutorialCanvasAnimator = _foodTutorialObject.GetComponentInChildren<Canvas>().GetComponent<Animator>();
             _foodTutorialObject.SetActive(false);
+            // The animator is looked up from the first Canvas under the food tutorial object; this
+            // throws if no Canvas or Animator is found there.
+            _foodTutorialCanvasAnimator = _foodTutorialObject.GetComponentInChildren<Canvas>(true).GetComponent<Animator>();
 
             foodTutorialPanel.SetActive(false);
             ambilMakananPanel.SetActive(false);
