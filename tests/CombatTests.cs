@@ -1,0 +1,420 @@
+using System.Collections.Generic;
+using System.Linq;
+using StandIn;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class CombatTests
+{
+    // ---- the job's objects, as a level holds them ----
+
+    static GameObject GoldPrefab()
+    {
+        var gold = Engine.Prefab("Gold");
+        gold.tag = "Gold";
+        gold.AddComponent<Gold>();
+        Scenes.Box(gold, 0.5f, 0.5f, true);
+        return gold;
+    }
+
+    /// <summary>An enemy at its point A: kinematic body, sprite child (animator, animation events),
+    /// attack collider (hidden until the attack clip shows it), health bar with its slider.</summary>
+    static T Enemy<T>(GameObject gold, float x, float pointB = float.NaN, float speed = 0f, string spriteTag = "Untagged") where T : EnemyAI
+    {
+        var e = Scenes.Make(typeof(T).Name, null, typeof(Rigidbody2D));
+        e.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+        e.transform.position = new Vector3(x, 1);
+        Scenes.Box(e, 1, 2, false);
+        var sprite = Scenes.Make("Sprite", e.transform, typeof(SpriteRenderer), typeof(Animator), typeof(EnemyAttackEvent), typeof(EnemySoundEvent));
+        sprite.tag = spriteTag;
+        var hit = Scenes.Make("AttackCollider", e.transform, typeof(Attack));
+        Scenes.Box(hit, 1, 1, true);
+        hit.SetActive(false);
+        var bar = Scenes.Make("HealthBar", e.transform, typeof(EnemyHealthBar));
+        var slider = Scenes.Slider("Slider", bar.transform);
+        slider.value = 1f;
+        Engine.Set(bar.GetComponent<EnemyHealthBar>(), "healthSlider", slider);
+        e.AddComponent<EnemyAnimation>();
+        var ai = e.AddComponent<T>();
+        Engine.Set(ai, "health", 100f);
+        Engine.Set(ai, "speed", speed);
+        Engine.Set(ai, "pointA", Scenes.Make("PointA").transform);
+        Engine.Set(ai, "pointB", Scenes.Make("PointB").transform);
+        Engine.Get<Transform>(ai, "pointA").position = new Vector3(x, 1);
+        Engine.Get<Transform>(ai, "pointB").position = new Vector3(float.IsNaN(pointB) ? x : pointB, 1);
+        Engine.Set(ai, "attackCollider", hit);
+        ai.goldPrefab = gold;
+        if (ai is TrollEnemy)
+            foreach (var name in new[] { "attackCollider2", "attackCollider3" })
+            {
+                var extra = Scenes.Make(name, e.transform);
+                Scenes.Box(extra, 0.5f, 1, true);
+                Engine.Set(ai, name, extra);
+            }
+        return ai;
+    }
+
+    static GameObject Trigger(string name, string tag, float x)
+    {
+        var g = Scenes.Make(name);
+        g.tag = tag;
+        g.transform.position = new Vector3(x, 1);
+        Scenes.Box(g, 0.5f, 0.5f, true);
+        return g;
+    }
+
+    static HealthItem Health(Core core, float x, GameObject warning)
+    {
+        var item = Trigger("HealthItem", "Untagged", x).AddComponent<HealthItem>();
+        Engine.Set(item, "_healthText", warning.GetComponentInChildren<TextMeshProUGUI>());
+        Engine.Set(item, "_warningHealthFull", warning);
+        Engine.Set(item, "_soundManager", core.Sound);
+        return item;
+    }
+
+    static GameObject Warning()
+    {
+        var warning = Scenes.UI("HealthWarning", null, typeof(Image));
+        Scenes.Text("HealthText", warning.transform);
+        return warning;
+    }
+
+    // ---- what the player sees and the host does ----
+
+    static int Lives(Core core) => core.UI.lives.Count(i => i.enabled);
+
+    static List<string> Sounds(AudioSource source) => source.Played.Select(c => c.name).ToList();
+
+    static Animator Anim(Component c) => Anim(c.gameObject);
+
+    static Animator Anim(GameObject g) => g.transform.GetChild(0).GetComponent<Animator>();
+
+    static float Bar(Component enemy) => enemy.GetComponentInChildren<Slider>().value;
+
+    static GameObject HitBox(EnemyAI enemy) => Engine.Get<GameObject>(enemy, "attackCollider");
+
+    /// <summary>X on the ground, then the attack clip shows the sword for 0.3 s.</summary>
+    static void Swing(Core core)
+    {
+        Engine.Press(KeyCode.X);
+        Engine.Frame();
+        core.sword.SetActive(true);
+        Engine.Run(0.3f);
+        core.sword.SetActive(false);
+        Engine.Frame();
+    }
+
+    /// <summary>The enemy's attack clip shows its attack collider for 0.3 s.</summary>
+    static void EnemySwing(EnemyAI enemy)
+    {
+        HitBox(enemy).SetActive(true);
+        Engine.Run(0.3f);
+        HitBox(enemy).SetActive(false);
+        Engine.Frame();
+    }
+
+    static void Walk(KeyCode key, float seconds)
+    {
+        Engine.Hold(key);
+        Engine.Run(seconds);
+        Engine.Release(key);
+    }
+
+    static void Touch(Core core, Component thing)
+    {
+        core.player.transform.position = thing.transform.position;
+        Engine.Frame(2);
+        core.player.transform.position = new Vector3(-20, 1);
+        Engine.Frame(2);
+    }
+
+    static void Kill(IDamageable enemy)
+    {
+        for (int i = 0; i < 4; i++) enemy.Damage();
+    }
+
+    static void NoException() => Assert.DoesNotContain(Engine.Log, l => l.Contains("Exception"));
+
+    // ---- the jobs ----
+
+    [Fact]
+    public void J03_SwordAttack()
+    {
+        ChomperEnemy chomper = null;
+        var core = Host.Core(c => chomper = Enemy<ChomperEnemy>(GoldPrefab(), 1.5f));
+        Engine.Run(0.1f);
+
+        Swing(core);
+        Assert.Contains("Attack", Anim(core.player).Triggers);
+        Assert.Contains("SwordTrailAnimation", core.player.transform.GetChild(1).GetComponent<Animator>().Triggers);
+        Assert.Contains("playerSwordSwingSound", Sounds(core.Effects));
+        Assert.Equal(0.75f, Bar(chomper), 3);
+        Assert.Contains("TakeHit", Anim(chomper).Triggers);
+        Assert.Contains("chomperEnemyHurtSound", Sounds(core.Effects));
+        Swing(core);
+        Assert.Equal(0.5f, Bar(chomper), 3);
+        NoException();
+    }
+
+    [Fact]
+    public void J04_HurtAndDeath()
+    {
+        ChomperEnemy chomper = null;
+        var core = Host.Core(c => chomper = Enemy<ChomperEnemy>(GoldPrefab(), 1.5f));
+        Engine.Run(0.1f);
+        Walk(KeyCode.RightArrow, 0.14f);
+        Assert.True(Anim(chomper).GetBool("InBattle"));
+
+        for (int life = 4; life >= 0; life--)
+        {
+            EnemySwing(chomper);
+            Assert.Equal(life, Lives(core));
+        }
+        Assert.Equal(5, Sounds(core.Effects).Count(s => s == "playerHurtByEnemySound"));
+        Assert.Contains("Death", Anim(core.player).Triggers);
+        Assert.Contains("playerDeathSound", Sounds(core.Effects));
+        Engine.Run(1.1f);
+        Assert.False(core.deathScreen.activeSelf);
+        Assert.True(core.MusicSource.isPlaying);
+        Engine.Run(0.2f);
+        Assert.True(core.deathScreen.activeSelf);
+        Assert.False(core.MusicSource.isPlaying);
+        Assert.Equal(0f, Time.timeScale);
+        NoException();
+
+        Assert.True(Engine.Click("Restart"));
+        Engine.Frame();
+        Assert.Equal("Test", Engine.ActiveSceneName);
+        Assert.False(core.player);
+        Assert.False(GameObject.Find("DeathScreen"));
+        Assert.Equal(5, GameObject.Find("UIManager").GetComponent<UIManager>().lives.Count(i => i.enabled));
+    }
+
+    [Fact]
+    public void J05_Spikes()
+    {
+        var core = Host.Core(c =>
+        {
+            var spikes = Scenes.Make("Spikes", null, typeof(Spikes));
+            spikes.transform.position = new Vector3(3, 0.25f);
+            Scenes.Box(spikes, 1, 0.5f, false);
+        });
+        Engine.Run(0.1f);
+        Assert.Equal(5, Lives(core));
+        Walk(KeyCode.RightArrow, 0.6f);
+        Assert.Contains("Death", Anim(core.player).Triggers);
+        Assert.Contains("playerDeathSound", Sounds(core.Effects));
+        var x = core.player.transform.position.x;
+        Assert.InRange(Lives(core), 2, 4);
+        Engine.Run(1f);
+        Assert.Equal(0, Lives(core));
+        Assert.False(core.deathScreen.activeSelf);
+        Engine.Run(0.5f);
+        Assert.True(core.deathScreen.activeSelf);
+        Assert.Equal(x, core.player.transform.position.x, 3);
+        NoException();
+
+        Assert.True(Engine.Click("MainMenu"));
+        Engine.Frame();
+        Assert.Equal("MainMenu", Engine.ActiveSceneName);
+    }
+
+    [Fact]
+    public void J06_Gold()
+    {
+        GameObject coin = null;
+        var core = Host.Core(c =>
+        {
+            coin = Trigger("Coin", "Gold", 3);
+            coin.AddComponent<Gold>().golds = 1234;
+        });
+        Engine.Run(0.1f);
+        Assert.Equal("3,000,000", core.UI.goldCountText.text);
+        Walk(KeyCode.RightArrow, 1f);
+        Assert.False(coin);
+        Assert.Equal("3,001,234", core.UI.goldCountText.text);
+        Assert.Contains("goldPickupSound", Sounds(core.Effects));
+        Engine.Press(KeyCode.G);
+        Engine.Frame();
+        Assert.Equal("3,001,334", core.UI.goldCountText.text);
+        NoException();
+    }
+
+    [Fact]
+    public void J07_HealthPickups()
+    {
+        HealthItem item = null;
+        GameObject warning = null;
+        var core = Host.Core(c => item = Health(c, 2, warning = Warning()));
+        Engine.Run(0.1f);
+        Assert.False(warning.activeSelf);
+
+        Walk(KeyCode.RightArrow, 0.6f);
+        Assert.True(warning.activeSelf);
+        Assert.Equal("Health is full!", warning.GetComponentInChildren<TextMeshProUGUI>().text);
+        Assert.True(item);
+        Engine.Run(0.5f);
+        Assert.True(warning.activeSelf);
+        Engine.Run(0.3f);
+        Assert.False(warning.activeSelf);
+
+        core.Player.Damage();
+        Assert.Equal(4, Lives(core));
+        Walk(KeyCode.LeftArrow, 0.6f);
+        Assert.Equal(5, Lives(core));
+        Assert.False(item);
+        Assert.Contains("healthPickupSound", Sounds(core.Effects));
+        Assert.False(warning.activeSelf);
+        NoException();
+    }
+
+    [Fact]
+    public void J08_Enemies()
+    {
+        ChomperEnemy chomper = null;
+        var core = Host.Core(c =>
+        {
+            chomper = Enemy<ChomperEnemy>(GoldPrefab(), 3, 6, 2);
+            Anim(chomper).Play("Idle");
+        });
+        var sprite = chomper.transform.GetChild(0);
+        Engine.Run(0.5f);
+        Assert.Equal(3f, chomper.transform.position.x, 3);
+
+        Anim(chomper).Play("Walk");
+        Engine.Run(1f);
+        Assert.Equal(5f, chomper.transform.position.x, 1);
+        Assert.False(sprite.GetComponent<SpriteRenderer>().flipX);
+        Assert.Equal(0.6f, HitBox(chomper).transform.localPosition.x, 3);
+        Engine.Run(1f);
+        Assert.Equal(5f, chomper.transform.position.x, 1);
+        Assert.True(sprite.GetComponent<SpriteRenderer>().flipX);
+        Assert.Contains("EnemyIdle", Anim(chomper).Triggers);
+
+        var near = chomper.transform.position.x - 0.8f;
+        core.player.transform.position = new Vector3(near, 1);
+        Engine.Frame(2);
+        var stop = chomper.transform.position.x;
+        Assert.True(Anim(chomper).GetBool("InBattle"));
+        Engine.Run(0.5f);
+        Assert.Equal(stop, chomper.transform.position.x, 3);
+        Assert.True(sprite.GetComponent<SpriteRenderer>().flipX);
+        Assert.Equal(-0.6f, HitBox(chomper).transform.localPosition.x, 3);
+
+        Engine.AnimationEvent(sprite.gameObject, "PlayAttackSound");
+        Assert.Equal("chomperEnemyAttackSound", Sounds(core.Effects).Last());
+        Engine.AnimationEvent(sprite.gameObject, "Attack");
+        Engine.AnimationEvent(chomper.gameObject, "Attack");
+        Assert.Contains("EnemyAttack", Anim(chomper).Triggers);
+        Assert.Equal(2, Sounds(core.Effects).Count(s => s == "chomperEnemyAttackSound"));
+
+        var roll = Engine.Get<float>(chomper, "golds");
+        for (int hit = 3; hit >= 1; hit--)
+        {
+            Swing(core);
+            Assert.Equal(hit * 0.25f, Bar(chomper), 3);
+        }
+        Engine.Press(KeyCode.X);
+        Engine.Frame();
+        core.sword.SetActive(true);
+        Engine.Frame();
+        Assert.Equal(0f, Bar(chomper), 3);
+        Assert.Contains("Death", Anim(chomper).Triggers);
+        Assert.Contains("chomperEnemyDeathSound", Sounds(core.Effects));
+        var coin = GameObject.Find("Gold(Clone)");
+        Assert.Equal(stop, coin.transform.position.x, 3);
+        Engine.Run(0.36f);
+        Assert.True(chomper);
+        Engine.Run(0.04f);
+        Assert.False(chomper);
+        core.sword.SetActive(false);
+
+        Walk(KeyCode.RightArrow, 0.3f);
+        Assert.False(coin);
+        Assert.Equal((3000000 + roll).ToString("#,##0"), core.UI.goldCountText.text);
+        NoException();
+    }
+
+    [Fact]
+    public void J09_Spitters()
+    {
+        SpitterEnemy spitter = null;
+        SpitterEnemyType02 spitter02 = null;
+        var core = Host.Core(c =>
+        {
+            var hazard = Engine.Prefab("SpitterHazard");
+            hazard.AddComponent<SpitterHazard>();
+            Scenes.Box(hazard, 0.5f, 0.5f, true);
+            spitter = Enemy<SpitterEnemy>(GoldPrefab(), 4, spriteTag: "SpriteEnemySpitter");
+            spitter.spitterHazardPrefab = hazard;
+            spitter.transform.GetChild(0).GetComponent<SpriteRenderer>().flipX = true;
+
+            var hazard02 = Engine.Prefab("SpitterHazard02");
+            hazard02.AddComponent<SpitterHazard02>();
+            Scenes.Box(hazard02, 0.5f, 0.5f, true);
+            spitter02 = Enemy<SpitterEnemyType02>(GoldPrefab(), -1.8f, spriteTag: "SpriteEnemySpitter02");
+            spitter02.spitterHazardPrefab = hazard02;
+        });
+        Engine.Run(0.1f);
+        var sounds = core.Sound.spitterEnemyAttackSound[0];
+        var spews = core.Sound.spitterEnemySpewsSound[0];
+
+        var sprite = spitter.transform.GetChild(0).gameObject;
+        Engine.AnimationEvent(sprite, "PlayAttackSound");
+        Engine.AnimationEvent(sprite, "PlaySpewsSound");
+        Assert.Equal(new[] { "spitterEnemyAttackSoundClip" }, Sounds(sounds));
+        Assert.Equal(new[] { "spitterEnemySpewsSoundClip" }, Sounds(spews));
+        Engine.AnimationEvent(sprite, "Attack");
+        var shot = GameObject.Find("SpitterHazard(Clone)");
+        Assert.Equal(4f, shot.transform.position.x, 3);
+        Engine.Run(0.5f);
+        Assert.Equal(3f, shot.transform.position.x, 1);
+        Engine.Run(1.2f);
+        Assert.Equal(4, Lives(core));
+        Assert.Contains("playerHurtByEnemySound", Sounds(core.Effects));
+        Engine.Run(1.2f);
+        Assert.True(shot);
+        Engine.Run(0.2f);
+        Assert.False(shot);
+
+        var sprite02 = spitter02.transform.GetChild(0).gameObject;
+        Assert.False(sprite02.GetComponent<SpriteRenderer>().flipX);
+        Engine.AnimationEvent(sprite02, "PlayAttackSound");
+        Engine.AnimationEvent(sprite02, "PlaySpewsSound");
+        Assert.Equal(new[] { "spitterEnemyAttackSoundClip", "spitterEnemySpewsSoundClip" }, Sounds(core.Effects).TakeLast(2));
+        Engine.AnimationEvent(sprite02, "Attack");
+        var shot02 = GameObject.Find("SpitterHazard02(Clone)");
+        Engine.Run(0.5f);
+        Assert.Equal(-0.8f, shot02.transform.position.x, 1);
+        Engine.Run(0.1f);
+        Assert.Equal(3, Lives(core));
+        Engine.Run(2.5f);
+        Assert.False(shot02);
+        NoException();
+    }
+
+    [Fact]
+    public void J10_LightZones()
+    {
+        var core = Host.Core(c =>
+        {
+            Trigger("LightOn", "PlayerLightOnCTG", 2);
+            Trigger("LightOff", "PlayerLightOffCTG", 4);
+            Trigger("LightOnSZ", "PlayerLightOnSZCTG", 6);
+            Trigger("LightOffSZ", "PlayerLightOffSZCTG", 8);
+        });
+        var sprite = core.player.transform.GetChild(0).GetComponent<SpriteRenderer>();
+        Engine.Run(0.1f);
+        Assert.False(core.playerLight.activeSelf);
+        var seen = new List<(bool light, string material)>();
+        for (int i = 0; i < 4; i++)
+        {
+            Walk(KeyCode.RightArrow, 0.4f);
+            seen.Add((core.playerLight.activeSelf, sprite.material?.name));
+        }
+        Assert.Equal(new[] { (true, "Sprites/Lit"), (false, "Sprites/Default"), (true, "Sprites/Default"), (false, "Sprites/Default") }, seen);
+        NoException();
+    }
+}
