@@ -417,4 +417,143 @@ public class CombatTests
         Assert.Equal(new[] { (true, "Sprites/Lit"), (false, "Sprites/Default"), (true, "Sprites/Default"), (false, "Sprites/Default") }, seen);
         NoException();
     }
+
+    // ---- the rules the jobs rest on ----
+
+    [Fact]
+    public void SwordHitsOneTargetPer02Seconds()
+    {
+        ChomperEnemy a = null, b = null, late = null;
+        var core = Host.Core(c =>
+        {
+            var gold = GoldPrefab();
+            a = Enemy<ChomperEnemy>(gold, 1.2f);
+            b = Enemy<ChomperEnemy>(gold, 1.4f);
+            late = Enemy<ChomperEnemy>(gold, 5f);
+        });
+        Engine.Run(0.1f);
+        core.sword.SetActive(true);
+        Engine.Frame();
+        Assert.Equal(1.75f, Bar(a) + Bar(b), 3);
+
+        late.transform.position = new Vector3(1.3f, 1);
+        Engine.Run(0.16f);
+        Assert.Equal(1f, Bar(late), 3);
+        late.transform.position = new Vector3(5, 1);
+        Engine.Frame(3);
+        late.transform.position = new Vector3(1.3f, 1);
+        Engine.Frame();
+        Assert.Equal(0.75f, Bar(late), 3);
+        Assert.Equal(1.75f, Bar(a) + Bar(b), 3);
+        Engine.Run(0.22f);
+        core.sword.SetActive(false);
+        Engine.Frame();
+
+        Swing(core);
+        Assert.Equal(0.75f + 1.75f - 0.25f, Bar(a) + Bar(b) + Bar(late), 3);
+    }
+
+    [Fact]
+    public void NoSwingInTheAirOrInShopQuizOptionsOrEnlargedInventory()
+    {
+        var core = Host.Core();
+        Engine.Run(0.1f);
+        var anim = Anim(core.player);
+        foreach (var set in new System.Action<bool>[] { v => core.Game.hasShopMode = v, v => core.Game.hasQuizMode = v,
+                     v => core.Game.hasOptionsMode = v, v => core.Game.hasSetMiddleInventory = v })
+        {
+            set(true);
+            Engine.Press(KeyCode.X);
+            Engine.Frame();
+            set(false);
+        }
+        Engine.Press(KeyCode.Z);
+        Engine.Frame(5);
+        Engine.Press(KeyCode.X);
+        Engine.Frame();
+        Assert.DoesNotContain("Attack", anim.Triggers);
+        Assert.DoesNotContain("playerSwordSwingSound", Sounds(core.Effects));
+
+        Engine.Run(1.5f);
+        Engine.Press(KeyCode.X);
+        Engine.Frame();
+        Assert.Equal(new[] { "Attack" }, anim.Triggers);
+    }
+
+    [Fact]
+    public void DeathAtZeroLives_NoDamageAfterDeathOrInQuizMode()
+    {
+        var core = Host.Core();
+        Engine.Run(0.1f);
+        var anim = Anim(core.player);
+        int Hurts() => Sounds(core.Effects).Count(s => s == "playerHurtByEnemySound");
+
+        core.Player.Health = 3.5f;
+        core.Player.Damage();
+        Assert.Equal(3, Lives(core));
+        core.Player.Health = 2;
+        core.Game.hasQuizMode = true;
+        core.Player.Damage();
+        core.Player.DeadBySpike();
+        core.Game.hasQuizMode = false;
+        Assert.Equal(2f, core.Player.Health);
+        Assert.Equal(1, Hurts());
+        Assert.False(core.Player.IsDead);
+
+        core.Player.Damage();
+        Assert.Equal(1, Lives(core));
+        Assert.False(core.Player.IsDead);
+        core.Player.Damage();
+        Assert.True(core.Player.IsDead);
+        Assert.Equal(0, Lives(core));
+        Assert.Equal(new[] { "Death" }, anim.Triggers);
+
+        core.Player.Damage();
+        core.Player.DeadBySpike();
+        Assert.Equal(3, Hurts());
+        Assert.Equal(new[] { "Death" }, anim.Triggers);
+        Assert.Equal(0, Lives(core));
+        var x = core.player.transform.position;
+        Walk(KeyCode.RightArrow, 0.5f);
+        Assert.Equal(x, core.player.transform.position);
+        Engine.Run(1.1f);
+        Assert.True(core.deathScreen.activeSelf);
+    }
+
+    [Fact]
+    public void HealCapsFollowTheMaxHealthFlags()
+    {
+        var items = new List<HealthItem>();
+        GameObject warning = null;
+        var core = Host.Core(c =>
+        {
+            warning = Warning();
+            for (int i = 0; i < 12; i++) items.Add(Health(c, 10 + 2 * i, warning));
+        });
+        Engine.Run(0.1f);
+        var cases = new (int flag, float health, bool heals)[]
+        {
+            (0, 4, true), (0, 5, false), (6, 5, true), (6, 6, false), (7, 5, true), (7, 6, true), (7, 7, false),
+            (8, 7, true), (9, 8, true), (10, 9, true), (10, 10, false), (9, 9, false),
+        };
+        for (int i = 0; i < cases.Length; i++)
+        {
+            var (flag, health, heals) = cases[i];
+            core.Game.maxHealthSize6 = flag == 6;
+            core.Game.maxHealthSize7 = flag == 7;
+            core.Game.maxHealthSize8 = flag == 8;
+            core.Game.maxHealthSize9 = flag == 9;
+            core.Game.maxHealthSize10 = flag == 10;
+            core.Player.Health = health;
+            int sounds = core.Effects.Played.Count;
+            Touch(core, items[i]);
+            Assert.True(heals != (bool)items[i], $"case {i}");
+            Assert.Equal(heals ? health + 1 : health, core.Player.Health);
+            if (heals) Assert.Equal(health + 1, Lives(core));
+            Assert.Equal(heals ? 1 : 0, Sounds(core.Effects).Skip(sounds).Count(s => s == "healthPickupSound"));
+            Assert.Equal(!heals, warning.activeSelf);
+            Engine.Run(1.1f);
+            Assert.False(warning.activeSelf);
+        }
+    }
 }
