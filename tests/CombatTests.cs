@@ -556,4 +556,164 @@ public class CombatTests
             Assert.False(warning.activeSelf);
         }
     }
+
+    [Fact]
+    public void HitBoxesMovePerKindWithTheFacing()
+    {
+        var enemies = new List<EnemyAI>();
+        var core = Host.Core(c =>
+        {
+            var gold = GoldPrefab();
+            enemies.Add(Enemy<ChomperEnemy>(gold, 10, 14, 4));
+            enemies.Add(Enemy<OgreEnemy>(gold, 20, 24, 4));
+            enemies.Add(Enemy<OrcEnemy>(gold, 30, 34, 4));
+            enemies.Add(Enemy<TrollEnemy>(gold, 40, 44, 4));
+            enemies.Add(Enemy<ReaperEnemy>(gold, 50, 54, 4));
+            enemies.Add(Enemy<ReaperEnemy02>(gold, 60, 64, 4));
+        });
+        var offsets = new[] { 0.6f, 0.1f, 0.1f, 0.6f, 0.6f, 0.6f };
+        var troll = (TrollEnemy)enemies[3];
+        var extra = new[] { "attackCollider2", "attackCollider3" }.Select(n => Engine.Get<GameObject>(troll, n).transform).ToArray();
+        foreach (var side in new[] { 1f, -1f })
+        {
+            Engine.Run(0.5f);
+            for (int i = 0; i < enemies.Count; i++)
+                Assert.Equal(side * offsets[i], HitBox(enemies[i]).transform.localPosition.x, 3);
+            Assert.Equal(side * 1.09f, extra[0].localPosition.x, 3);
+            Assert.Equal(side * 0.72f, extra[1].localPosition.x, 3);
+            Engine.Run(1f);
+        }
+        NoException();
+    }
+
+    [Fact]
+    public void EachKindDiesWithItsSoundsDelayAndCoin()
+    {
+        var enemies = new List<EnemyAI>();
+        var core = Host.Core(c =>
+        {
+            var gold = GoldPrefab();
+            enemies.Add(Enemy<ChomperEnemy>(gold, 10));
+            enemies.Add(Enemy<OgreEnemy>(gold, 20));
+            enemies.Add(Enemy<OrcEnemy>(gold, 30));
+            enemies.Add(Enemy<TrollEnemy>(gold, 40));
+            enemies.Add(Enemy<ReaperEnemy>(gold, 50));
+            enemies.Add(Enemy<ReaperEnemy02>(gold, 60));
+            enemies.Add(Enemy<SpitterEnemy>(gold, 70, spriteTag: "SpriteEnemySpitter"));
+            enemies.Add(Enemy<SpitterEnemyType02>(gold, 80, spriteTag: "SpriteEnemySpitter02"));
+        });
+        Engine.Run(0.1f);
+        // per kind: the sounds of its animation events (attack, hurt, death, spews), those of its four hits, its destroy delay
+        var kinds = new (string events, string hits, float delay)[]
+        {
+            ("chomperEnemyAttackSound", "chomperEnemyHurtSound x4, chomperEnemyDeathSound", 0.4f),
+            ("ogreEnemyAttackSound, ogreEnemyHurtSound", "ogreEnemyDeathSound", 1.2f),
+            ("orcEnemyAttackSound, orcEnemyHurtSound", "orcEnemyDeathSound", 1.2f),
+            ("trollEnemyAttackSound, trollEnemyHurtSound", "trollEnemyDeathSound", 1.2f),
+            ("reaperEnemyAttackSound, reaperEnemyHurtSound, reaperEnemyDeathSound", "", 1.2f),
+            ("reaper02EnemyAttackSound, reaper02EnemyHurtSound, reaper02EnemyDeathSound", "", 1.2f),
+            ("", "spitterEnemyHurtSound x4, spitterEnemyDeathSound", 0.4f),
+            ("spitterEnemyAttackSoundClip, spitterEnemySpewsSoundClip", "spitterEnemyHurtSound x4, spitterEnemyDeathSound", 0.4f),
+        };
+        string Heard(int from) => string.Join(", ", Sounds(core.Effects).Skip(from))
+            .Replace("HurtSound, spitterEnemyHurtSound, spitterEnemyHurtSound, spitterEnemyHurtSound", "HurtSound x4")
+            .Replace("HurtSound, chomperEnemyHurtSound, chomperEnemyHurtSound, chomperEnemyHurtSound", "HurtSound x4");
+        for (int i = 0; i < enemies.Count; i++)
+        {
+            var sprite = enemies[i].transform.GetChild(0).gameObject;
+            int from = core.Effects.Played.Count;
+            foreach (var e in new[] { "PlayAttackSound", "PlayEnemyHurtSound", "PlayEnemyDeathSound", "PlaySpewsSound" })
+                Engine.AnimationEvent(sprite, e);
+            Assert.Equal(kinds[i].events, Heard(from));
+            from = core.Effects.Played.Count;
+            Kill((IDamageable)enemies[i]);
+            Assert.Equal(kinds[i].hits, Heard(from));
+            Assert.Equal(0f, Bar(enemies[i]), 3);
+            Assert.Contains("Death", Anim(enemies[i]).Triggers);
+        }
+        Assert.Equal(new[] { "spitterEnemyAttackSoundClip" }, Sounds(core.Sound.spitterEnemyAttackSound[0]));
+        Assert.Equal(new[] { "spitterEnemySpewsSoundClip" }, Sounds(core.Sound.spitterEnemySpewsSound[0]));
+
+        var coins = Engine.SceneObjects().Where(g => g.name == "Gold(Clone)").ToList();
+        Assert.Equal(enemies.Select(e => e.transform.position.x), coins.Select(c => c.transform.position.x));
+        Assert.Equal(enemies.Select(e => (double)Engine.Get<float>(e, "golds")), coins.Select(c => c.GetComponent<Gold>().golds));
+        Assert.All(coins, c => Assert.InRange(c.GetComponent<Gold>().golds, 6, 9));
+
+        float elapsed = 0;
+        foreach (var time in new[] { 0.38f, 0.42f, 1.18f, 1.22f })
+        {
+            Engine.Run(time - elapsed);
+            elapsed = time;
+            for (int i = 0; i < enemies.Count; i++) Assert.Equal(kinds[i].delay < time, !enemies[i]);
+        }
+        NoException();
+    }
+
+    [Fact]
+    public void BattleRange_EnemiesStopAndFaceThePlayer()
+    {
+        ChomperEnemy chomper = null;
+        SpitterEnemyType02 spitter = null;
+        var core = Host.Core(c =>
+        {
+            var gold = GoldPrefab();
+            chomper = Enemy<ChomperEnemy>(gold, 10, 20, 1);
+            spitter = Enemy<SpitterEnemyType02>(gold, -20, -10, 1);
+        });
+        Engine.Run(0.1f);
+        // the player at a distance from the enemy (behind it when out of battle: it walks right):
+        // whether the enemy is then in battle and stands still, and which way it faces
+        void At(EnemyAI enemy, float d, bool battle, bool? flip = null)
+        {
+            core.player.transform.position = enemy.transform.position + new Vector3(d, 0);
+            Engine.Frame(2);
+            var x = enemy.transform.position.x;
+            Engine.Frame(5);
+            Assert.Equal(battle, Anim(enemy).GetBool("InBattle"));
+            Assert.Equal(battle, x == enemy.transform.position.x);
+            if (flip.HasValue) Assert.Equal(flip.Value, enemy.GetComponentInChildren<SpriteRenderer>().flipX);
+        }
+
+        At(chomper, -1.2f, false, false);
+        At(chomper, -0.9f, true, true);
+        At(chomper, 0.9f, true, false);
+        At(chomper, 1.8f, true);
+        At(chomper, -1.8f, true, true);
+        At(chomper, -2.1f, false, false);
+
+        At(spitter, -2.1f, false, false);
+        At(spitter, 1.9f, true, false);
+        At(spitter, -1.5f, true, true);
+        At(spitter, -2.1f, false);
+
+        At(chomper, 0.9f, true);
+        core.Player.DeadBySpike();
+        Engine.Frame();
+        Assert.False(Anim(chomper).GetBool("InBattle"));
+        var stop = chomper.transform.position.x;
+        Engine.Frame(5);
+        Assert.True(chomper.transform.position.x > stop);
+        NoException();
+    }
+
+    [Fact]
+    public void GoldRollOfSixToNineReachesTheCoin()
+    {
+        var enemies = new List<ChomperEnemy>();
+        var core = Host.Core(c =>
+        {
+            var gold = GoldPrefab();
+            for (int i = 0; i < 60; i++) enemies.Add(Enemy<ChomperEnemy>(gold, 10 + 3 * i));
+        });
+        Engine.Run(0.1f);
+        enemies.ForEach(Kill);
+        Engine.Frame();
+        var golds = Engine.SceneObjects().Select(g => g.GetComponent<Gold>()).Where(g => g != null).Select(g => g.golds).ToList();
+        Assert.Equal(60, golds.Count);
+        Assert.Equal(new[] { 6.0, 7, 8, 9 }, golds.Distinct().OrderBy(g => g));
+
+        var coin = GameObject.Find("Gold(Clone)").GetComponent<Gold>();
+        Touch(core, coin);
+        Assert.Equal((3000000 + coin.golds).ToString("#,##0"), core.UI.goldCountText.text);
+    }
 }
