@@ -670,7 +670,7 @@ public class ItemTests
         Tap("PreTest");
         for (int i = 0; i < 5; i++) Reply(q, i == 0);
         Tap(Choice(q, false));
-        Assert.Empty(q.Attempts.Where(a => a.gameObject.activeSelf));
+        Assert.DoesNotContain(q.Attempts, a => a.gameObject.activeSelf);
         Engine.Run(0.9f);
         Assert.False(warning.activeSelf);
         Assert.Equal("Soal \n6 dari 8", Text("questionIndexText"));

@@ -165,7 +165,7 @@ public class WorldTests
             Assert.Equal(keys[i].text, text.text);
             Lasts(notice, 2.5f);
         }
-        Assert.Empty(Engine.SceneObjects().Where(g => g.tag == "Keys"));
+        Assert.DoesNotContain(Engine.SceneObjects(), g => g.tag == "Keys");
         NoExceptions();
     }
 
