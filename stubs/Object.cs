@@ -183,13 +183,7 @@ namespace UnityEngine
 
         public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutine(this, routine);
 
-        public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(this, routine?.routine);
-
-        public void StopAllCoroutines() => Engine.StopCoroutine(this, null);
-
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time);
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public sealed class Coroutine
@@ -221,8 +215,6 @@ namespace UnityEngine
         internal readonly List<Transform> children = new List<Transform>();
 
         public Vector3 localPosition;
-        public Quaternion rotation = Quaternion.identity;
-        public Vector3 localScale = Vector3.one;
 
         public Transform parent
         {
@@ -253,8 +245,6 @@ namespace UnityEngine
 
         public void Translate(Vector3 translation) => localPosition += translation;
 
-        public void Translate(Vector2 translation) => localPosition += (Vector3)translation;
-
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
     }
 
@@ -276,21 +266,6 @@ namespace UnityEngine
     {
         public HeaderAttribute(string header) { }
     }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TooltipAttribute : Attribute
-    {
-        public TooltipAttribute(string tooltip) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class RangeAttribute : Attribute
-    {
-        public RangeAttribute(float min, float max) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TextAreaAttribute : Attribute { }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class CreateAssetMenuAttribute : Attribute

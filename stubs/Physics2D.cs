@@ -54,20 +54,13 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
     }
 
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
-        public float distance { get; internal set; }
-        public Transform transform => collider != null ? collider.transform : null;
-
-        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
     public static class Physics2D
@@ -87,7 +80,7 @@ namespace UnityEngine
                 if (t0 < best)
                 {
                     best = t0;
-                    hit = new RaycastHit2D { collider = c, distance = t0, point = origin + direction * t0 };
+                    hit = new RaycastHit2D { collider = c };
                 }
             }
             return hit;
@@ -177,7 +170,7 @@ namespace UnityEngine
         static void Deliver(Collider2D self, Collider2D other, string name, bool trigger)
         {
             if (self.destroyed) return;
-            object arg = trigger ? other : new Collision2D { collider = other, otherCollider = self };
+            object arg = trigger ? other : new Collision2D { collider = other };
             var targets = new List<GameObject> { self.gameObject };
             var body = self.attachedRigidbody;
             if (body != null && body.gameObject != self.gameObject) targets.Add(body.gameObject);

@@ -14,8 +14,6 @@ namespace UnityEngine
         }
 
         public static float deltaTime => Engine.deltaTime;
-        public static float time => (float)Engine.scaledTime;
-        public static float unscaledTime => (float)Engine.realTime;
     }
 
     public enum KeyCode { None, A, B, D, F, G, T, X, Y, Z, Escape, Space, Return, LeftArrow, RightArrow, UpArrow, DownArrow }
@@ -180,7 +178,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public int buildIndex { get; internal set; }
-        public string name => Engine.SceneName(buildIndex);
     }
 
     public static class SceneManager
