@@ -74,12 +74,11 @@ public static class Program
 
         var objects = Engine.SceneObjects().ToList();
         foreach (var g in shown.Keys.ToList()) if (g == null) shown.Remove(g);
-        foreach (var g in objects)
-        {
-            bool now = g.activeInHierarchy;
-            if (shown.TryGetValue(g, out var was) && was != now) Console.WriteLine((now ? "  +" : "  -") + g.name);
-            shown[g] = now;
-        }
+        var changed = objects.Where(g => shown.TryGetValue(g, out var was) && was != g.activeInHierarchy).ToHashSet();
+        foreach (var g in changed)
+            if (g.transform.parent == null || !changed.Contains(g.transform.parent.gameObject))
+                Console.WriteLine((g.activeInHierarchy ? "  +" : "  -") + g.name);
+        foreach (var g in objects) shown[g] = g.activeInHierarchy;
         foreach (var t in objects.SelectMany(Engine.Components).OfType<TMP_Text>())
         {
             if (texts.TryGetValue(t, out var was) && was != t.text) Console.WriteLine($"  {t.transform.parent?.name}/{t.name}: \"{t.text}\"");
