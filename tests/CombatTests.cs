@@ -152,7 +152,6 @@ public class CombatTests
         for (int i = 0; i < 4; i++) enemy.Damage();
     }
 
-    static void NoException() => Assert.DoesNotContain(Engine.Log, l => l.Contains("Exception"));
 
     // ---- the jobs ----
 
@@ -172,7 +171,7 @@ public class CombatTests
         Assert.Contains("chomperEnemyHurtSound", Sounds(core.Effects));
         Swing(core);
         Assert.Equal(0.5f, Bar(chomper), 3);
-        NoException();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -199,7 +198,7 @@ public class CombatTests
         Assert.True(core.deathScreen.activeSelf);
         Assert.False(core.MusicSource.isPlaying);
         Assert.Equal(0f, Time.timeScale);
-        NoException();
+        Host.NoExceptions();
 
         Assert.True(Engine.Click("Restart"));
         Engine.Frame();
@@ -231,7 +230,7 @@ public class CombatTests
         Engine.Run(0.5f);
         Assert.True(core.deathScreen.activeSelf);
         Assert.Equal(x, core.player.transform.position.x, 3);
-        NoException();
+        Host.NoExceptions();
 
         Assert.True(Engine.Click("MainMenu"));
         Engine.Frame();
@@ -256,7 +255,7 @@ public class CombatTests
         Engine.Press(KeyCode.G);
         Engine.Frame();
         Assert.Equal("3,001,334", core.UI.goldCountText.text);
-        NoException();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -282,7 +281,7 @@ public class CombatTests
         Assert.Equal(5, Lives(core));
         Assert.False(item);
         Assert.Contains("healthPickupSound", Sounds(core.Effects));
-        NoException();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -337,7 +336,7 @@ public class CombatTests
         Walk(KeyCode.RightArrow, 0.3f);
         Assert.False(coin);
         Assert.Equal((3000000 + roll).ToString("#,##0"), core.UI.goldCountText.text);
-        NoException();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -380,7 +379,7 @@ public class CombatTests
         Assert.Equal(3, Lives(core));
         Engine.Run(2.5f);
         Assert.False(shot02);
-        NoException();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -403,7 +402,7 @@ public class CombatTests
             seen.Add((core.playerLight.activeSelf, sprite.material?.name));
         }
         Assert.Equal(new[] { (true, "Sprites/Lit"), (false, "Sprites/Default"), (true, "Sprites/Default"), (false, "Sprites/Default") }, seen);
-        NoException();
+        Host.NoExceptions();
     }
 
     // ---- the rules the jobs rest on ----
@@ -552,7 +551,7 @@ public class CombatTests
             Assert.Equal(side * 0.72f, extra[1].localPosition.x, 3);
             Engine.Run(1f);
         }
-        NoException();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -599,7 +598,7 @@ public class CombatTests
             elapsed = time;
             for (int i = 0; i < enemies.Count; i++) Assert.Equal(kinds[i].delay < time, !enemies[i]);
         }
-        NoException();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -645,7 +644,7 @@ public class CombatTests
         var stop = chomper.transform.position.x;
         Engine.Frame(5);
         Assert.True(chomper.transform.position.x > stop);
-        NoException();
+        Host.NoExceptions();
     }
 
     [Fact]

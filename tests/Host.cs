@@ -24,4 +24,7 @@ public static class Host
         Load(() => { core = Scenes.Core(); add?.Invoke(core); });
         return core;
     }
+
+    /// <summary>No script threw in a message, coroutine or click (the host logs what it catches).</summary>
+    public static void NoExceptions() => Assert.False(Engine.Log.Exists(l => l.Contains("Exception")), string.Join("\n", Engine.Log));
 }

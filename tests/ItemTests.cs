@@ -185,7 +185,6 @@ public class ItemTests
 
     static Button OpenButton(Chest chest) => chest.transform.GetChild(0).GetChild(0).GetComponent<Button>();
 
-    static void NoExceptions() => Assert.DoesNotContain(Engine.Log, l => l.Contains("Exception"));
 
     static Question Asked(Quiz q)
         => q.Data.questions.Single(x => x.answers.OrderBy(a => a).SequenceEqual(q.Answers.Select(b => b.name).OrderBy(a => a)));
@@ -267,7 +266,7 @@ public class ItemTests
         Assert.True(Shown("GoldMessage"));
         Engine.Run(0.2f);
         Assert.False(Shown("GoldMessage"));
-        NoExceptions();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -305,7 +304,7 @@ public class ItemTests
         Assert.Equal("1", food.foodSlot[0].countText.text);
         Tap("CancelSetMiddle");
         Assert.False(core.Game.hasSetMiddleInventory);
-        NoExceptions();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -348,7 +347,7 @@ public class ItemTests
             Object.Destroy(coin.gameObject);
             Engine.Frame();
         }
-        NoExceptions();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -391,7 +390,7 @@ public class ItemTests
             Assert.True(core.MusicSource.isPlaying);
             Engine.Run(0.5f);
             Assert.NotEqual(x, fox.transform.position.x);
-            NoExceptions();
+            Host.NoExceptions();
         }
     }
 
@@ -439,7 +438,7 @@ public class ItemTests
         Assert.StartsWith("Nilai: 75.0%", q.UI.finalGradeText.text);
         Assert.EndsWith("3,004,500 emas!", q.UI.finalGradeText.text);
         Assert.Equal("Benar: 3 dari 4", Text("correctlyAnswerText"));
-        NoExceptions();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -490,7 +489,7 @@ public class ItemTests
         Engine.Run(1.52f);
         Assert.Equal("chestSpawnKeySound", Last(core.Effects));
         Assert.Equal(new Vector3(20, 0), GameObject.Find("ChestKeyDrop(Clone)").transform.position);
-        NoExceptions();
+        Host.NoExceptions();
     }
 
     // ---- the rules these jobs rest on ----
@@ -555,7 +554,7 @@ public class ItemTests
         }
         Assert.Equal(fruit.Select(f => f.Item3), core.Food.foodSlot.Select(s => s.foodPrefab.GetComponent<Food>().foodName));
         Assert.All(core.Food.foodSlot, s => Assert.Equal(1, s.itemCount));
-        NoExceptions();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -585,7 +584,7 @@ public class ItemTests
         Assert.Equal("OrangeIcon(Clone)", food.foodSlotsBG[2].transform.GetChild(0).name);
         Tap("DropFood1");
         Assert.Equal(new[] { "0", "3", "1", "1" }, Counts());
-        NoExceptions();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -634,7 +633,7 @@ public class ItemTests
         Tap(food.foodSlotsBG[0].transform.GetChild(0).GetComponent<Button>());
         Assert.Equal("1", food.foodSlot[0].countText.text);
         Assert.False(Shown("Strawberry(Clone)"));
-        NoExceptions();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -657,7 +656,7 @@ public class ItemTests
             Assert.Equal("Benar: 6 dari 8", Text("correctlyAnswerText"));
             Tap("QuizBack");
         }
-        NoExceptions();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -707,7 +706,7 @@ public class ItemTests
         Assert.Contains("1 pertanyaan dari 8", Text("quizEndWarningText"));
         Tap(Choice(q, true));
         Assert.Equal("Benar: \n1", Text("gradeText"));
-        NoExceptions();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -722,7 +721,7 @@ public class ItemTests
             Assert.Contains($"kamu mendapatkan {2 * pay:#,##0} emas!", q.UI.finalGradeText.text);
             Assert.Equal($"Benar: {right} dari 10", q.UI.CorrectlyAnswerText.text);
         }
-        NoExceptions();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -750,6 +749,6 @@ public class ItemTests
         Assert.Equal(new double[] { 5, 6, 7 }, golds.Distinct().OrderBy(g => g));
         Engine.Run(0.7f);
         Assert.All(chests, c => Assert.True(c == null));
-        NoExceptions();
+        Host.NoExceptions();
     }
 }

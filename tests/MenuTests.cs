@@ -54,7 +54,7 @@ public class MenuTests
         Assert.True(Engine.Click("Quit"));
         Assert.True(Engine.Click("QuitYes"));
         Assert.True(Engine.QuitRequested);
-        Assert.DoesNotContain(Engine.Log, l => l.Contains("Exception"));
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -92,7 +92,7 @@ public class MenuTests
         Assert.Equal(0.5f, core.Music.musicVolumeSlider.value);
         Assert.Equal(new[] { 0.5f, 0.5f }, new[] { core.MusicSource.volume, second.volume });
         Assert.True(core.MusicSource.isPlaying && second.isPlaying);
-        Assert.DoesNotContain(Engine.Log, l => l.Contains("Exception"));
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -118,7 +118,7 @@ public class MenuTests
         Assert.Contains("FadeOut", p.panel.GetComponent<Animator>().Triggers);
         Near(1.5f, Until(() => p.panel == null));
         Assert.Equal(1f, core.MusicSource.volume);
-        Assert.DoesNotContain(Engine.Log, l => l.Contains("Exception"));
+        Host.NoExceptions();
 
         // a level whose prolog is already finished skips it
         core = Host.Core(c => { c.Game.hasFinishProlog = true; p = Prolog(c); });
@@ -150,7 +150,7 @@ public class MenuTests
         Engine.Run(0.5f);
         Engine.Release(KeyCode.RightArrow);
         Assert.True(core.player.transform.position.x > x + 2f);
-        Assert.DoesNotContain(Engine.Log, l => l.Contains("Exception"));
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -169,7 +169,7 @@ public class MenuTests
         Assert.NotNull(added.GetComponent<StandaloneInputModule>());
         Assert.Same(added.GetComponent<EventSystem>(), EventSystem.current);
         Assert.All(rig.transform.Cast<Transform>(), t => Assert.False(t.gameObject.activeSelf));
-        Assert.DoesNotContain(Engine.Log, l => l.Contains("Exception"));
+        Host.NoExceptions();
     }
 
     [Fact]

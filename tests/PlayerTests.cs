@@ -37,6 +37,7 @@ public class PlayerTests
         Engine.Frame();
         Assert.True(Engine.Click("Quit"));
         Assert.True(Engine.QuitRequested);
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -73,6 +74,7 @@ public class PlayerTests
         Assert.False(anim.GetBool("Jump"));
         Assert.Equal(start.y, core.player.transform.position.y, 3);
         Assert.Equal(landed + 1, core.Effects.Played.Count(c => c.name == "playerLandedSound"));
+        Host.NoExceptions();
     }
 
     [Fact]

@@ -261,7 +261,6 @@ public class TutorialTests
         Assert.Equal(!paused, C.Game.hasPlayerMove);
     }
 
-    static void NoException() => Assert.False(Engine.Log.Any(l => l.Contains("Exception")), string.Join("\n", Engine.Log));
 
     [Fact]
     public void J31_MoveTutorial()
@@ -298,7 +297,7 @@ public class TutorialTests
         Hidden("moveTutorialPanel");
         Engine.Run(0.6f);
         Gone("joyStickTutorial", "MoveTutorial", "moveTutorialPanel");
-        NoException();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -331,7 +330,7 @@ public class TutorialTests
         Gone("OptionTutorial", "panelTutorialOptions", "audioSubPanel02Tutorial02", "closeTextOptionsTutorialPanel02");
         Assert.True(Engine.Click("Pause"));
         Assert.True(options.optionsMenu.activeSelf);
-        NoException();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -359,7 +358,7 @@ public class TutorialTests
         Gone("InventoryTutorial", "inventoryTutorialPanel", "btFinishInventoryTutorial");
         Assert.True(Engine.Click("SetMiddle"));
         Assert.True(C.Food.isSetMiddle);
-        NoException();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -403,7 +402,7 @@ public class TutorialTests
         Gone("Rubah", "foodTutorialPanel");
         Engine.Run(0.6f);
         Gone("FoodTutorial");
-        NoException();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -424,7 +423,7 @@ public class TutorialTests
         Hidden("goldTutorialPanel");
         Engine.Run(0.6f);
         Gone("GoldTutorial", "HandleGoldTutorial", "goldTutorialPanel", "ambilGoldPanel");
-        NoException();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -457,7 +456,7 @@ public class TutorialTests
         Hidden("attackTutorialPanel");
         Engine.Run(0.6f);
         Gone("AttackTutorial", "attackTutorialPanel");
-        NoException();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -486,7 +485,7 @@ public class TutorialTests
         Hidden("jumpTutorialPanel");
         Engine.Run(0.6f);
         Gone("JumpTutorial", "HandleFinishedJumpTutorial", "jumpTutorialPanel", "jumpBd");
-        NoException();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -525,7 +524,7 @@ public class TutorialTests
         Assert.True(C.Game.hasFinishHurtTutorial);
         Engine.Run(0.6f);
         Gone("HurtTutorial", "hurtTutorialPanel", "ambilHealthPanel", "hurtBd", "bd02", "Heal87");
-        NoException();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -547,7 +546,7 @@ public class TutorialTests
         Engine.Run(0.6f);
         Gone("TutorialFinish", "TutorialFinishArea", "tutorialFinishPanel");
         Shown("healLive", "enemy01");
-        NoException();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -564,7 +563,7 @@ public class TutorialTests
         for (int x = 10; x <= 90; x += 10) Go(x);               // where the triggers were: nothing starts
         Engine.Run(2.5f);
         Paused(false);
-        NoException();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -595,7 +594,7 @@ public class TutorialTests
         Go(45);
         Go(50);
         Paused(false);
-        NoException();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -626,6 +625,6 @@ public class TutorialTests
         Assert.True(Engine.Click("Resume"));
         Engine.Run(0.7f);
         Gone("MoveTutorial", "HurtTutorial");
-        NoException();
+        Host.NoExceptions();
     }
 }

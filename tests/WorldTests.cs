@@ -126,7 +126,6 @@ public class WorldTests
 
     static int Played(Core core, string clip) => core.Effects.Played.Count(c => c.name == clip);
 
-    static void NoExceptions() => Assert.DoesNotContain(Engine.Log, l => l.Contains("Exception"));
 
     [Fact]
     public void J17_Keys()
@@ -166,7 +165,7 @@ public class WorldTests
             Lasts(notice, 2.5f);
         }
         Assert.DoesNotContain(Engine.SceneObjects(), g => g.tag == "Keys");
-        NoExceptions();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -219,7 +218,7 @@ public class WorldTests
         Walk(core, 20);
         Engine.Frame();
         Assert.True(blockers.All(b => b == null) && GameObject.Find("ExitGate") == null);
-        NoExceptions();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -266,7 +265,7 @@ public class WorldTests
         Walk(core, 10);
         Assert.Equal("OpenDoor", d.Last);
         Assert.Single(d.anim.Triggers, "CloseDoorLocked");
-        NoExceptions();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -280,7 +279,7 @@ public class WorldTests
         Walk(core, 0);
         Assert.Equal(new[] { "OpenDoor", "CloseDoor" }, anim.Triggers);
         Assert.Equal(2, Played(core, "doorOpenCloseSound"));
-        NoExceptions();
+        Host.NoExceptions();
     }
 
     class Gadget
@@ -360,7 +359,7 @@ public class WorldTests
             Hidden(g.confirmPanel, g.warning);
         }
         Hidden(keyIcons, imageB);
-        NoExceptions();
+        Host.NoExceptions();
     }
 
     /// <summary>A platform on points (a, y) and (b, y): a solid top and a rider trigger above it, two lights.</summary>
@@ -418,7 +417,7 @@ public class WorldTests
         Shown(lights2);
         Engine.Run(1f);
         Assert.Equal(stop, two.transform.position.x, 3);
-        NoExceptions();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -478,7 +477,7 @@ public class WorldTests
         Walk(core, 17);
         Hidden(lights2[0], lights[0]);
         Shown(lights[1]);
-        NoExceptions();
+        Host.NoExceptions();
     }
 
     static void Hide(params GameObject[] gs)
@@ -535,7 +534,7 @@ public class WorldTests
         Assert.Equal(30f, core.player.transform.position.x, 3);
         foreach (var sound in new[] { "portalOpenSound", "portalButtonSound", "portalTeleportSound" })
             Assert.Equal(2, Played(core, sound));
-        NoExceptions();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -560,7 +559,7 @@ public class WorldTests
         Walk(core, 0);
         Engine.Run(2f);
         Assert.Equal(new Vector3(12, 1), obstacle.transform.position);
-        NoExceptions();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -575,7 +574,7 @@ public class WorldTests
         Click("MainMenu");
         Engine.Frame();
         Assert.Equal("MainMenu", Engine.ActiveSceneName);
-        NoExceptions();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -603,7 +602,7 @@ public class WorldTests
         Hidden(notice);
         Assert.Equal(2, Played(core, "keyPickupSound"));
         Assert.Equal(new[] { 0, 1, 0, 1 }, slots.Select(k => k.transform.childCount));
-        NoExceptions();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -641,7 +640,7 @@ public class WorldTests
             Assert.Equal(new[] { "KeyOpenDoor" }, d.anim.Triggers);
             Walk(core, gap);
         }
-        NoExceptions();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -664,7 +663,7 @@ public class WorldTests
                 Assert.Equal(fires >= 0 && step >= fires ? 1 : 0, d.anim.Triggers.Count(t => t == "CloseDoorLocked"));
                 if (step == fires) Assert.Equal("You have been trapped! Find the key to unlock the door!", d.lockedText.text);
             }
-            NoExceptions();
+            Host.NoExceptions();
         }
     }
 
@@ -699,7 +698,7 @@ public class WorldTests
             Assert.Equal(x, player.position.x, 3);
             Assert.Equal(p == two, Math.Abs(px - p.transform.position.x) < 1e-3f);
         }
-        NoExceptions();
+        Host.NoExceptions();
     }
 
     [Fact]
@@ -721,6 +720,6 @@ public class WorldTests
             Assert.Equal(shown ? 30f : player.x, core.player.transform.position.x, 3);
             core.player.transform.position = player;
         }
-        NoExceptions();
+        Host.NoExceptions();
     }
 }
