@@ -133,6 +133,7 @@ public class MenuTests
     {
         GameObject chapter = null, title = null, objective = null;
         var core = Host.Core(c => (chapter, title, objective) = Chapter(c));
+        core.Game.hasPlayerMove = core.Game.hasPlayerJump = false; // off during the level's intro
         Assert.False(title.activeSelf || objective.activeSelf);
 
         // the level's timeline signal
@@ -140,13 +141,15 @@ public class MenuTests
         Near(3.5f, Until(() => title.activeSelf));
         Near(5.125f, Until(() => title == null));
         Near(0.125f, Until(() => objective.activeSelf));
+        var x = core.player.transform.position.x;
+        Engine.Hold(KeyCode.RightArrow);
+        Engine.Run(0.5f);
+        Assert.Equal(x, core.player.transform.position.x);
         Assert.True(Engine.Click("CloseObjective"));
         Assert.True(core.Game.hasPlayerMove && core.Game.hasPlayerJump && core.Game.hasFinishIntroChapter1);
         Engine.Frame();
         Assert.True(chapter == null && objective == null);
 
-        var x = core.player.transform.position.x;
-        Engine.Hold(KeyCode.RightArrow);
         Engine.Run(0.5f);
         Engine.Release(KeyCode.RightArrow);
         Assert.True(core.player.transform.position.x > x + 2f);

@@ -251,11 +251,16 @@ public class WorldTests
         Hidden(d.canvas);
         Assert.Equal("The door is locked. Find the key to unlock it!", d.lockedText.text);
 
-        // the key, then the door from inside: activate, confirm, open
+        // the key, then the door from inside: activate, cancel; again by the keys: F, then Y opens
         Walk(core, 19, 13, 11.5f, 10);
         Click("Activate");
         Assert.Equal("Do you want to open the door?", d.confirmText.text);
-        Click("Confirm");
+        Click("Cancel");
+        Hidden(d.confirmPanel);
+        Walk(core, 11.5f, 10);
+        Press(KeyCode.F);
+        Shown(d.confirmPanel);
+        Press(KeyCode.Y);
         Hidden(d.confirmPanel);
         Assert.True(door.isUnlocked && door.isDoorOpen);
         Assert.Equal("OpenDoor", d.Last);
