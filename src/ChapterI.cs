@@ -30,7 +30,11 @@ public class ChapterI : MonoBehaviour
             return;
         }
 
+        // After the intro is finished, both panels and this object go, as DestroyObjectivePanel
+        // leaves them.
+        Destroy(chapterIPanel);
         Destroy(objectivePanel);
+        Destroy(this.gameObject);
     }
     
     public void StartChapterI()

@@ -134,6 +134,7 @@ public class EnterDoor : MonoBehaviour
             }  
             else{
                 DeactivateButtonActivateDoor(); 
+                CancelUnlock();
             }
 
 

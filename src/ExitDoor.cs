@@ -102,12 +102,13 @@ public class ExitDoor : MonoBehaviour
     private void OnTriggerExit2D(Collider2D other)
     {
         if(other.tag == "Player"){            
-            // Closes only if opened; otherwise hides the activate button and clears isCollide.
+            // Closes only if opened; otherwise hides the activate button and the confirm panel.
             if(isDoorOpen == true){
                 CloseDoor();
             }  
             else{
                 DeactivateButtonActivateDoor(); 
+                CancelUnlock();
             }
 
 

@@ -19,7 +19,7 @@ public class HandleGiveFood : MonoBehaviour
 
     /// <summary>
     /// While hasGiveFoodTutorial is set, this runs every frame: it freezes time until the food
-    /// tutorial finishes, then keeps reapplying the gold handoff state.
+    /// tutorial finishes, then applies the gold handoff state once and stops.
     /// </summary>
     void Update()
     {
@@ -45,6 +45,7 @@ public class HandleGiveFood : MonoBehaviour
                 _foodTutorial.finishTutorialPanel.SetActive(false);
                 _foodTutorial.foodTutorialPanel.SetActive(false);
                 _goldTutorial.ambilGoldPanel.SetActive(true);
+                enabled = false;
             }
         }
     } // this part is responsible If food tutorial is finished then pass to continue to the gold tutorial

@@ -49,7 +49,7 @@ public class HurtTutorial : MonoBehaviour
             bd.SetActive(true);
             obstacleHurt.SetActive(false);
             obstacleHurtBG.SetActive(false);
-            obstacleHurtBGAnim = obstacleHurt.GetComponent<Animator>();
+            obstacleHurtBGAnim = obstacleHurtBG.GetComponent<Animator>();
 
             // listeners of the UI buttons that close the tutorial panels.
             _btCloseHurtTutorialPanel01.onClick.AddListener(ClosePanel01AndOpenPanel02);

@@ -116,6 +116,7 @@ public class LockedDoor : MonoBehaviour
             }
 
             DeactivateButtonActivateDoor();
+            CancelUnlock();
         }
     }
 

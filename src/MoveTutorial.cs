@@ -182,7 +182,9 @@ public class MoveTutorial : MonoBehaviour
         // Scaled wait; it runs before timeScale is set to 0 in the next call.
         yield return new WaitForSeconds(.5f);
 
-        MoveTutorialPanel01();
+        // A player who has already left the trigger has finished the tutorial.
+        if (!GameManager.Instance.hasFinishMoveTutorial)
+            MoveTutorialPanel01();
     }
 
     #endregion

@@ -26,6 +26,7 @@ public class Options : MonoBehaviour
   public bool isQuitMenu;
 
   SoundManager _soundManager;
+  float _timeScaleBeforePause = 1f;
 
   void Start()
   {
@@ -94,7 +95,8 @@ public class Options : MonoBehaviour
     isPaused = true;
     _soundManager.PlayOptionsSound(_soundManager.optionsOpenSound);
     // With timeScale at 0, WaitForSeconds coroutines stop too, while realtime input and UI still
-    // work.
+    // work. The time scale before the pause is kept for ResumeGame.
+    _timeScaleBeforePause = Time.timeScale;
     Time.timeScale = 0;
     SetHUDActivate(false);
     optionsMenu.SetActive(true);
@@ -109,8 +111,9 @@ public class Options : MonoBehaviour
     isPaused = false;
     _soundManager.PlayOptionsSound(_soundManager.optionsCloseSound);
     // ResumeGame does not clear the sub-menu flags, so resuming from a button while a sub-menu is
-    // open leaves its flag set.
-    Time.timeScale = 1;
+    // open leaves its flag set. Time goes back to its scale before the pause, so a game frozen by a
+    // dialog stays frozen.
+    Time.timeScale = _timeScaleBeforePause;
     SetHUDActivate(true);
     optionsContainer.SetActive(false);
     optionsBackground.SetActive(false);

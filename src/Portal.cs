@@ -70,7 +70,8 @@ public class Portal : MonoBehaviour
 
     public void Teleport(){
         _soundManager.PlayPortalSound(_soundManager.portalButtonSound);
-        // Repeated presses start overlapping coroutines, each teleporting after its own delay.
+        // A repeated press restarts the wait, so the player is teleported once.
+        StopAllCoroutines();
         StartCoroutine(TeleportAfterAnimation());
     }    
 

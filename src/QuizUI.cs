@@ -94,6 +94,8 @@ public class QuizUI : MonoBehaviour
     public void SetQuestion(Question question)
     {
         this.question = question;
+        // Stops the replay loop of the previous question.
+        StopAllCoroutines();
 
         switch (question.questionType)
         {
@@ -128,9 +130,7 @@ public class QuizUI : MonoBehaviour
                 questionVideo.gameObject.SetActive(false);
                 questionImage.gameObject.SetActive(false);
                 questionAudio.gameObject.SetActive(true);
-                // The length comes from the AudioSource's assigned clip, not from
-                // questionAudioClip, so both should be the same clip.
-                audioLength = questionAudio.clip.length;
+                audioLength = question.questionAudioClip.length;
                 StartCoroutine(PlayAudio());
                 break;
         }
@@ -177,7 +177,7 @@ public class QuizUI : MonoBehaviour
 
     /// <summary>
     /// Repeats the clip every clip length plus 0.5 seconds while the current question is an Audio
-    /// question; it stops once a question of another type is set.
+    /// question and the round is still playing.
     /// </summary>
     IEnumerator PlayAudio()
     {
@@ -185,7 +185,8 @@ public class QuizUI : MonoBehaviour
         {
             questionAudio.PlayOneShot(question.questionAudioClip);
             yield return new WaitForSeconds(audioLength + 0.5f);
-            StartCoroutine(PlayAudio());
+            if (quizManager.GameStatus == GameStatus.Playing)
+                StartCoroutine(PlayAudio());
         }
         else
         {

@@ -34,6 +34,7 @@ public class ResetPlatform : MonoBehaviour
             gadgetPlatformlightOn.SetActive(false);
             gadgetPlatformlightOff.SetActive(true);
             buttonReset.SetActive(false);
+            buttonResetConfirm.SetActive(false);
         }
     }
 

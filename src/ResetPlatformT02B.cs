@@ -17,8 +17,8 @@ public class ResetPlatformT02B : MonoBehaviour
         if(other.CompareTag("Player")){
             gadgetPlatformlightOn.SetActive(true);
             gadgetPlatformlightOff.SetActive(false);
-            // Each entry starts another coroutine; overlapping ones all move the same platform
-            // toward the same point.
+            // Each entry restarts the one coroutine that moves the platform.
+            StopAllCoroutines();
             StartCoroutine(ResetPlatform());
         }
     }

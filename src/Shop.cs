@@ -185,6 +185,8 @@ public class Shop : MonoBehaviour
     
     public void BuyItem()
     {
+        // Nothing is bought before an item is selected.
+        if (currentItemCost == 0) return;
         // Gold is checked first; each item branch may then return without charging.
         if (player.golds >= currentItemCost)
         {
@@ -354,8 +356,7 @@ public class Shop : MonoBehaviour
         else
         {
             Debug.Log("You don't have enough golds");
-            _soundManager.PlayShopSound(_soundManager.shopFailedBuySound);
-            shopUI.SetActive(false);
+            FailedBuy();
             StartCoroutine(ShowGoldMessage(2));
         }
         

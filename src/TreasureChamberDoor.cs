@@ -114,6 +114,7 @@ public class TreasureChamberDoor : MonoBehaviour
             }
 
             DeactivateButtonActivateDoor();
+            CancelUnlock();
         }
     }
 

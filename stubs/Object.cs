@@ -183,6 +183,8 @@ namespace UnityEngine
 
         public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutine(this, routine);
 
+        public void StopAllCoroutines() => Engine.StopCoroutine(this, null);
+
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time);
     }
 

@@ -131,7 +131,6 @@ public class ItemTests
         foreach (var name in new[] { "headerQuestionTypeText", "questionIndexText", "questionText", "gradeText", "timerText" })
             Set(ui, name, Scenes.Text(name, panel.transform));
         var audio = Scenes.Make("QuestionAudio", panel.transform, typeof(AudioSource)).GetComponent<AudioSource>();
-        audio.clip = clip;
         for (int i = 0; i < 4; i++) q.Answers.Add(Scenes.Button("Answer" + i, panel.transform));
         for (int i = 0; i < 5; i++) q.Attempts.Add(Scenes.UI("Attempt" + i, panel.transform, typeof(Image)).GetComponent<Image>());
         var warning = Scenes.UI("QuizEndWarning", root, typeof(Image));
@@ -238,6 +237,9 @@ public class ItemTests
         Engine.Frame();
         Assert.Equal(1f, core.player.transform.position.y, 3);
         Assert.DoesNotContain("Attack", core.player.GetComponentInChildren<Animator>().Triggers);
+        Tap("Buy");                                             // nothing selected: nothing bought
+        Assert.False(core.Game.maxHealthSize6);
+        Assert.True(shop.shopUI.activeSelf);
 
         Tap("Item2");
         Assert.Equal(new Vector2(125, -175), core.UI.selectionImage.rectTransform.anchoredPosition);
@@ -438,6 +440,20 @@ public class ItemTests
         Assert.StartsWith("Nilai: 75.0%", q.UI.finalGradeText.text);
         Assert.EndsWith("3,004,500 emas!", q.UI.finalGradeText.text);
         Assert.Equal("Benar: 3 dari 4", Text("correctlyAnswerText"));
+
+        // audio questions in a row: one loop repeats the clip every 1.5 s (1 s + 0.5), until the round ends
+        Tap("QuizBack");
+        q.Data.questions.ForEach(x => x.questionType = QuestionType.Audio);
+        var played = Engine.Get<AudioSource>(q.UI, "questionAudio").Played;
+        Tap("PostTest");
+        Reply(q, true);
+        int count = played.Count;
+        Engine.Run(1.5f);
+        Assert.Equal(count + 1, played.Count);
+        for (int i = 0; i < 3; i++) Reply(q, true);
+        count = played.Count;
+        Engine.Run(5f);
+        Assert.Equal(count, played.Count);
         Host.NoExceptions();
     }
 

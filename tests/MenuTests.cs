@@ -153,6 +153,12 @@ public class MenuTests
         Engine.Run(0.5f);
         Engine.Release(KeyCode.RightArrow);
         Assert.True(core.player.transform.position.x > x + 2f);
+
+        // a later load, the intro finished: the panels go, and the signal starts nothing
+        Host.Core(c => { (chapter, title, objective) = Chapter(c); c.Game.hasFinishIntroChapter1 = true; });
+        Assert.True(title == null && objective == null);
+        Engine.AnimationEvent(chapter, "StartChapterI");
+        Engine.Run(9f);
         Host.NoExceptions();
     }
 
@@ -180,7 +186,11 @@ public class MenuTests
     {
         var core = Host.Core(c => Fox(c, new Vector3(5, 1)));
         Engine.Run(0.2f);
-        MeetFoxAndDecline(core);
+        core.player.transform.position = new Vector3(5, 1);   // the fox's dialog freezes time
+        Engine.Frame(2);
+        for (int i = 0; i < 2; i++) { Engine.Press(KeyCode.Escape); Engine.Frame(); }
+        Assert.Equal(0f, Time.timeScale);                       // pausing and resuming keep it frozen
+        Assert.True(Engine.Click("CancelLearning"));
         Engine.Press(KeyCode.Escape);
         Engine.Frame();
         foreach (var (button, container) in new[] { ("Audio", "AudioContainer"), ("Quit", "QuitContainer"), ("QuizData", "QuizDataContainer") })

@@ -127,7 +127,7 @@ public class TutorialTests
             Engine.Set(rubah, "musicManager", core.Music);
             Engine.Set(rubah, "soundManager", core.Sound);
             rubah.goldPrefab = coin;
-            var give = fox.AddComponent<HandleGiveFood>();
+            var give = Zone("GiveFood", 46, null, 0.5f, 1.5f, 1).AddComponent<HandleGiveFood>();
             Engine.Set(give, "_foodTutorial", food);
             give._goldTutorial = gold;
 
@@ -166,6 +166,7 @@ public class TutorialTests
             var hurt = Zone("HurtTutorial", 80).AddComponent<HurtTutorial>();
             var hc = Canvas(hurt);
             foreach (var field in new[] { "bd02", "obstacleHurtBG", "healthFullWarning", "ambilHealthPanel", "hurtTutorialPanel01bag02" }) G(hurt, field, hc);
+            O["obstacleHurtBG"].AddComponent<Animator>();
             G(hurt, "bd", hc, name: "hurtBd");
             var hp = G(hurt, "hurtTutorialPanel", hc);
             G(hurt, "_btCloseHurtTutorialPanel01", G(hurt, "hurtTutorialPanel01bag01", hp));
@@ -173,7 +174,6 @@ public class TutorialTests
             G(hurt, "_finishTutorialButton", G(hurt, "finishTutorialPanel", hp, false, "hurtFinishPanel"), name: "hurtFinishButton");
             var obstacle = Zone("ObstacleHurt", 83, hurt, 0.5f, 1, 1);
             obstacle.GetComponent<BoxCollider2D>().isTrigger = false;
-            obstacle.AddComponent<Animator>();
             obstacle.AddComponent<HandleHurt>();
             Engine.Set(hurt, "obstacleHurt", obstacle);
             var heal = O["HealLiveTutorial"] = Scenes.Make("HealLiveTutorial", hurt.transform);
@@ -402,6 +402,9 @@ public class TutorialTests
         Gone("Rubah", "foodTutorialPanel");
         Engine.Run(0.6f);
         Gone("FoodTutorial");
+        Go(50);                                                 // the gold tutorial's pause holds
+        Paused(true);
+        Hidden("ambilGoldPanel");
         Host.NoExceptions();
     }
 
@@ -502,7 +505,7 @@ public class TutorialTests
         Assert.Equal(4, C.UI.lives.Count(l => l.enabled));
         Shown("hurtTutorialPanel01bag01", "obstacleHurtBG");
         Hidden("hurtTutorialPanel01bag02");
-        Assert.Equal(AnimatorUpdateMode.UnscaledTime, O["ObstacleHurt"].GetComponent<Animator>().updateMode);
+        Assert.Equal(AnimatorUpdateMode.UnscaledTime, O["obstacleHurtBG"].GetComponent<Animator>().updateMode);
         Next("btCloseHurtTutorialPanel01", "hurtTutorialPanel02", "HealLiveTutorial");
         Assert.Equal(0f, Time.timeScale);
         Next("btCloseHurtTutorialPanel02", "ambilHealthPanel", "hurtTutorialPanel01bag02");
