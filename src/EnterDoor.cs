@@ -207,11 +207,11 @@ public class EnterDoor : MonoBehaviour
         isDoorOpen = false;
     }
 
-        IEnumerator DoorLockedPanelRoutine(float _duration)
+        IEnumerator DoorLockedPanelRoutine(float duration)
     {
         _doorLockedText.text = "The door is locked. Find the key to unlock it!";
         _doorLockedPanel.SetActive(true);
-        yield return new WaitForSeconds(_duration);
+        yield return new WaitForSeconds(duration);
         _doorLockedPanel.SetActive(false);
     }
 

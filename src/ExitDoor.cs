@@ -181,8 +181,8 @@ public class ExitDoor : MonoBehaviour
     }
         IEnumerator DoorLockedPanelRoutine()//hàm kiểm soát text khi chạm cửa bị khóa.
     {
-        float _duration = 2.5f;
-        yield return new WaitForSeconds(_duration);
+        float displayTime = 2.5f;
+        yield return new WaitForSeconds(displayTime);
         _doorLockedPanel.SetActive(false);
     }
     /// <summary>

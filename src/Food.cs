@@ -22,11 +22,11 @@ public class Food : MonoBehaviour
     {
         if(other.tag == "Player")
         {
-            var getPlayer = other.GetComponent<Player>();
+            var player = other.GetComponent<Player>();
 
             // The isPickedUp and isEating flags keep a fruit from being collected twice or
             // collected while an animal is eating it.
-            if(getPlayer != null && isPickedUp == false && isEating == false)
+            if(player != null && isPickedUp == false && isEating == false)
             {
                 isPickedUp = true;
 

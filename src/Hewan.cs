@@ -131,13 +131,13 @@ public abstract class Hewan : MonoBehaviour
             hewanAnim.SetTrigger("HewanEat");
 
             // Start coroutine for reset movement after 2 seconds etc
-            StartCoroutine(isEatingDone());
+            StartCoroutine(FinishEating());
 
         }
     }
 
-    // isEatingDone() is called after the hewan is done eating
-    private IEnumerator isEatingDone()
+    // FinishEating() is called after the hewan is done eating
+    private IEnumerator FinishEating()
     {
         yield return new WaitForSeconds(2f);
 
@@ -148,14 +148,13 @@ public abstract class Hewan : MonoBehaviour
         canMove = true;
 
         // spawn Gold (coin) on top of the hewan
-        float yOffset = this.transform.position.y + 0.5f;
-        Vector2 goldOffsetPosition = new Vector2(this.transform.position.x, yOffset);
+        Vector2 goldOffsetPosition = new Vector2(this.transform.position.x, this.transform.position.y + 0.5f);
 
         // goldPrefab must carry a Gold component. The coin appears 0.5 units above the animal and
         // is worth golds, for example 10.
-        GameObject golds = Instantiate(goldPrefab, goldOffsetPosition, Quaternion.identity);
+        GameObject goldObject = Instantiate(goldPrefab, goldOffsetPosition, Quaternion.identity);
 
-        Gold gold = golds.GetComponent<Gold>();
-        gold.golds = this.golds;
+        Gold gold = goldObject.GetComponent<Gold>();
+        gold.golds = golds;
     }
 }

@@ -150,11 +150,11 @@ public class Player : MonoBehaviour, IDamageable
         LayerMask floorLayer = 1 << 6;
         // The ray is 1.1 units down from the pivot, so the pivot must sit about one unit above the
         // feet.
-        RaycastHit2D _floorHit = Physics2D.Raycast(transform.position, dwn, dist, floorLayer);
+        RaycastHit2D floorHit = Physics2D.Raycast(transform.position, dwn, dist, floorLayer);
 
         Debug.DrawRay(transform.position, dwn * dist, Color.red);
 
-        if(_floorHit.collider != null){
+        if(floorHit.collider != null){
             if(!_isJumpReset){
                 _playerAnim.Jump(false);
                 // hasPlayerLanded makes the landing sound play once per touchdown and resets once

@@ -99,14 +99,14 @@ public class QuizManager : MonoBehaviour
 
     private void SelectQuestion()
     {
-        // The int overload of Random.Range excludes the maximum, so val is always a valid index.
-        int val = UnityEngine.Random.Range(0, questions.Count);
-        selectedQuestion = questions[val];
+        // The int overload of Random.Range excludes the maximum, so index is always valid.
+        int index = UnityEngine.Random.Range(0, questions.Count);
+        selectedQuestion = questions[index];
 
         quizUI.SetQuestion(selectedQuestion);
 
         // Removing the drawn question guarantees no repeats within a round.
-        questions.RemoveAt(val);
+        questions.RemoveAt(index);
     }
 
     /// <summary>
@@ -115,17 +115,17 @@ public class QuizManager : MonoBehaviour
     /// </summary>
     public bool Answer(string answered)
     {
-        bool correctAnswer = false;
+        bool isCorrect = false;
 
         if (answered == selectedQuestion.correctAnswer)
         {
-            correctAnswer = true;
+            isCorrect = true;
             grade++;
             quizUI.GradeText.text = string.Format("Benar: \n{0}", grade);
         }
         else
         {
-            correctAnswer = false;
+            isCorrect = false;
             attempts--;
             quizUI.UpdateAttempts(attempts);
             
@@ -147,7 +147,7 @@ public class QuizManager : MonoBehaviour
                 QuizEndWarning();
         }
 
-        return correctAnswer;
+        return isCorrect;
     }
 
     /// <summary>
@@ -163,10 +163,10 @@ public class QuizManager : MonoBehaviour
     private IEnumerator DelayEndWarning()
     {
         yield return new WaitForSeconds(1f);
-        DelayQuizEndWarning();
+        ShowQuizEndWarning();
     }
 
-    private void DelayQuizEndWarning()
+    private void ShowQuizEndWarning()
     {
         quizUI.QuizEndWarningText.text = string.Format("Wah, seru banget! Makasih udah menjawab, ya! kamu berhasil jawab {0} pertanyaan dari {1} dengan benar! terus semangat, ya!\n\n Ayo, klik “Lorem” untuk melihat Score yang diperoleh!!", grade, quizData.questions.Count);
         quizUI.QuizEndWarningPanel.SetActive(true);
@@ -183,14 +183,14 @@ public class QuizManager : MonoBehaviour
         quizUI.FinishQuizPanel.SetActive(true);
 
         // Using a float avoids integer division: 7 of 10 gives 70.0, not 0.
-        float grade = this.grade;
-        grade /= quizData.questions.Count;
-        grade *= 100;
+        float percentage = grade;
+        percentage /= quizData.questions.Count;
+        percentage *= 100;
 
         #region score
         // Reward bands: below 60, 60–69, 70–79, 80–89 and 90 or above; PostTest always pays double
         // the PreTest amount, for example 4500 against 9000 at 75%.
-        if (grade < 60)
+        if (percentage < 60)
         {
             if (quizType == QuizType.PreTest)
             {
@@ -204,9 +204,9 @@ public class QuizManager : MonoBehaviour
             // Gold is added before the text is built so player.golds already shows the new total.
             player.AddGolds(goldReward);
             
-            quizUI.finalGradeText.text = "Nilai: " + grade.ToString("F1") + "%" + "\n\n" + "Jangan khawatir!" + "\n\n" + "Sebagai penghargaan, kamu mendapatkan " + goldReward.ToString("#,##0") + " emas!" + "\n\n" + "Jumlah emas kamu sebelumnya: " + currentGold.ToString("#,##0") + " emas!" + "\n\n" + "Jumlah emas kamu sekarang: " + player.golds.ToString("#,##0") + " emas!";
+            quizUI.finalGradeText.text = "Nilai: " + percentage.ToString("F1") + "%" + "\n\n" + "Jangan khawatir!" + "\n\n" + "Sebagai penghargaan, kamu mendapatkan " + goldReward.ToString("#,##0") + " emas!" + "\n\n" + "Jumlah emas kamu sebelumnya: " + currentGold.ToString("#,##0") + " emas!" + "\n\n" + "Jumlah emas kamu sekarang: " + player.golds.ToString("#,##0") + " emas!";
         }
-        else if(grade < 70)
+        else if(percentage < 70)
         {
             if (quizType == QuizType.PreTest)
             {
@@ -219,9 +219,9 @@ public class QuizManager : MonoBehaviour
             
             player.AddGolds(goldReward);
             
-            quizUI.finalGradeText.text = "Nilai: " + grade.ToString("F1") + "%" + "\n\n" + "Bagus usaha kamu!" + "\n\n" + "Sebagai penghargaan, kamu mendapatkan " + goldReward.ToString("#,##0") + " emas!" + "\n\n" + "Jumlah emas kamu sebelumnya: " + currentGold.ToString("#,##0") + " emas!" + "\n\n" + "Jumlah emas kamu sekarang: " + player.golds.ToString("#,##0") + " emas!";
+            quizUI.finalGradeText.text = "Nilai: " + percentage.ToString("F1") + "%" + "\n\n" + "Bagus usaha kamu!" + "\n\n" + "Sebagai penghargaan, kamu mendapatkan " + goldReward.ToString("#,##0") + " emas!" + "\n\n" + "Jumlah emas kamu sebelumnya: " + currentGold.ToString("#,##0") + " emas!" + "\n\n" + "Jumlah emas kamu sekarang: " + player.golds.ToString("#,##0") + " emas!";
         }
-        else if(grade < 80)
+        else if(percentage < 80)
         {
             if (quizType == QuizType.PreTest)
             {
@@ -234,9 +234,9 @@ public class QuizManager : MonoBehaviour
             
             player.AddGolds(goldReward);
             
-            quizUI.finalGradeText.text = "Nilai: " + grade.ToString("F1") + "%" + "\n\n" + "Hebat! Terus tingkatkan pengetahuanmu, ya!" + "\n\n" + "Sebagai penghargaan, kamu mendapatkan " + goldReward.ToString("#,##0") + " emas!" + "\n\n" + "Jumlah emas kamu sebelumnya: " + currentGold.ToString("#,##0") + " emas!" + "\n\n" + "Jumlah emas kamu sekarang: " + player.golds.ToString("#,##0") + " emas!";
+            quizUI.finalGradeText.text = "Nilai: " + percentage.ToString("F1") + "%" + "\n\n" + "Hebat! Terus tingkatkan pengetahuanmu, ya!" + "\n\n" + "Sebagai penghargaan, kamu mendapatkan " + goldReward.ToString("#,##0") + " emas!" + "\n\n" + "Jumlah emas kamu sebelumnya: " + currentGold.ToString("#,##0") + " emas!" + "\n\n" + "Jumlah emas kamu sekarang: " + player.golds.ToString("#,##0") + " emas!";
         }
-        else if(grade < 90)
+        else if(percentage < 90)
         {
             if (quizType == QuizType.PreTest)
             {
@@ -249,7 +249,7 @@ public class QuizManager : MonoBehaviour
             
             player.AddGolds(goldReward);
             
-            quizUI.finalGradeText.text = "Nilai: " + grade.ToString("F1") + "%" + "\n\n" + "Kamu benar-benar tahu banyak!" + "\n\n" + "Sebagai penghargaan, kamu mendapatkan " + goldReward.ToString("#,##0") + " emas!" + "\n\n" + "Jumlah emas kamu sebelumnya: " + currentGold.ToString("#,##0") + " emas!" + "\n\n" + "Jumlah emas kamu sekarang: " + player.golds.ToString("#,##0") + " emas!";
+            quizUI.finalGradeText.text = "Nilai: " + percentage.ToString("F1") + "%" + "\n\n" + "Kamu benar-benar tahu banyak!" + "\n\n" + "Sebagai penghargaan, kamu mendapatkan " + goldReward.ToString("#,##0") + " emas!" + "\n\n" + "Jumlah emas kamu sebelumnya: " + currentGold.ToString("#,##0") + " emas!" + "\n\n" + "Jumlah emas kamu sekarang: " + player.golds.ToString("#,##0") + " emas!";
         }
         else
         {
@@ -264,11 +264,10 @@ public class QuizManager : MonoBehaviour
             
             player.AddGolds(goldReward);
             
-            quizUI.finalGradeText.text = "Nilai: " + grade.ToString("F1") + "%" + "\n\n" + "Wow! Score kamu sangat tinggi!" + "\n\n" + "Sebagai penghargaan, kamu mendapatkan " + goldReward.ToString("#,##0") + " emas!" + "\n\n" + "Jumlah emas kamu sebelumnya: " + currentGold.ToString("#,##0") + " emas!" + "\n\n" + "Jumlah emas kamu sekarang: " + player.golds.ToString("#,##0") + " emas!";
+            quizUI.finalGradeText.text = "Nilai: " + percentage.ToString("F1") + "%" + "\n\n" + "Wow! Score kamu sangat tinggi!" + "\n\n" + "Sebagai penghargaan, kamu mendapatkan " + goldReward.ToString("#,##0") + " emas!" + "\n\n" + "Jumlah emas kamu sebelumnya: " + currentGold.ToString("#,##0") + " emas!" + "\n\n" + "Jumlah emas kamu sekarang: " + player.golds.ToString("#,##0") + " emas!";
         }
         #endregion
-        // Uses the integer field this.grade, not the local percentage with the same name.
-        quizUI.CorrectlyAnswerText.text = string.Format("Benar: {0} dari {1}", this.grade, quizData.questions.Count);
+        quizUI.CorrectlyAnswerText.text = string.Format("Benar: {0} dari {1}", grade, quizData.questions.Count);
     }
 
     private void SetTimer()

@@ -128,13 +128,13 @@ public class RubahTutorial : MonoBehaviour
             hewanAnim.SetTrigger("HewanEat");
 
             // Start coroutine for reset movement after 2 seconds etc
-            StartCoroutine(isEatingDone());
+            StartCoroutine(FinishEating());
 
         }
     }
 
-    // isEatingDone() is called after the hewan is done eating
-    private IEnumerator isEatingDone()
+    // FinishEating() is called after the hewan is done eating
+    private IEnumerator FinishEating()
     {
         // This wait uses scaled time, so with timeScale 0 the animal never finishes eating.
         yield return new WaitForSeconds(2f);
@@ -149,14 +149,13 @@ public class RubahTutorial : MonoBehaviour
         canMove = true;
 
         // spawn Gold (coin) on top of the hewan
-        float yOffset = this.transform.position.y + 0.5f;
-        Vector2 goldOffsetPosition = new Vector2(this.transform.position.x, yOffset);
+        Vector2 goldOffsetPosition = new Vector2(this.transform.position.x, this.transform.position.y + 0.5f);
 
         // goldPrefab needs a Gold component. The coin spawns 0.5 units above the animal and
         // carries golds (default 10).
-        GameObject golds = Instantiate(goldPrefab, goldOffsetPosition, Quaternion.identity);
+        GameObject goldObject = Instantiate(goldPrefab, goldOffsetPosition, Quaternion.identity);
 
-        Gold gold = golds.GetComponent<Gold>();
-        gold.golds = this.golds;
+        Gold gold = goldObject.GetComponent<Gold>();
+        gold.golds = golds;
     }
 }

@@ -146,10 +146,10 @@ public class SpitterEnemyType02:EnemyAI, IDamageable
             // The 0.4 second delay gives the death animation time to play before the object is
             // removed; the gold is spawned in the same call at the current position.
             Destroy(this.gameObject, 0.4f);
-            var groldSpawn = Instantiate(goldPrefab, transform.position, Quaternion.identity);
-            var getStandingSlimeGold = groldSpawn.GetComponent<Gold>();
+            var newGold = Instantiate(goldPrefab, transform.position, Quaternion.identity);
+            var addGold = newGold.GetComponent<Gold>();
             // The dropped gold carries this enemy's golds amount.
-            getStandingSlimeGold.golds = golds;
+            addGold.golds = golds;
         }
     }
 

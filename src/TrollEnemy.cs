@@ -31,24 +31,24 @@ public class TrollEnemy : EnemyAI, IDamageable
 
         // localPosition is copied into a Vector3, changed and then written back, because a
         // returned struct cannot be edited in place.
-        var a = attackCollider2.transform.localPosition;
-        var b = attackCollider3.transform.localPosition;
+        var collider2Position = attackCollider2.transform.localPosition;
+        var collider3Position = attackCollider3.transform.localPosition;
         // The x offsets are mirrored about the troll's centre so the hit areas stay in front of
         // it: 1.09 and 0.72 facing right, -1.09 and -0.72 when flipped.
         if (enemySpriteRendererLook.flipX == true)
         {
-            a.x = -1.09f;
-            b.x = -0.72f;
+            collider2Position.x = -1.09f;
+            collider3Position.x = -0.72f;
 
 
         }
         else
         {
-            a.x = 1.09f;
-            b.x = 0.72f;
+            collider2Position.x = 1.09f;
+            collider3Position.x = 0.72f;
         }
-        attackCollider2.transform.localPosition = a;
-        attackCollider3.transform.localPosition = b;
+        attackCollider2.transform.localPosition = collider2Position;
+        attackCollider3.transform.localPosition = collider3Position;
     }
 
 
@@ -94,10 +94,10 @@ public class TrollEnemy : EnemyAI, IDamageable
             _soundManager.PlayEnemyDeathSound(_soundManager.trollEnemyDeathSound);
 
             Destroy(this.gameObject, 1.2f);
-            var groldTrollEnemySpawn = Instantiate(goldPrefab, transform.position, Quaternion.identity);
-            var getTrollEnemyGold = groldTrollEnemySpawn.GetComponent<Gold>();
+            var newGold = Instantiate(goldPrefab, transform.position, Quaternion.identity);
+            var addGold = newGold.GetComponent<Gold>();
             // The gold drop carries this troll's golds value.
-            getTrollEnemyGold.golds = golds;
+            addGold.golds = golds;
         }
     }
 
