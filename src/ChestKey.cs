@@ -29,7 +29,7 @@ public class ChestKey : Chest
 
         soundManager.PlayChestSound(soundManager.chestSpawnKeySound);
 
-        var goldObject = Instantiate(keyPrefab, spawnVec, Quaternion.identity);
+        Instantiate(keyPrefab, spawnVec, Quaternion.identity);
 
     }
 }

@@ -32,16 +32,14 @@ public class FoodSpawn : MonoBehaviour
             // The fruit appears 2 units to the side the player faces; a flipped sprite means
             // facing left.
             Vector2 spawnPosition = (Vector2)playerTransform.position + (spawnDirection * 2f);
-            Quaternion spawnRotation = Quaternion.identity;
 
-            GameObject spawnedFood = Instantiate(foodPrefabSpawn, spawnPosition, spawnRotation);
+            GameObject spawnedFood = Instantiate(foodPrefabSpawn, spawnPosition, Quaternion.identity);
 
             // The world object is created before the inventory count is checked, so a fruit
             // appears even if none of that type is held.
             inventoryFood.DropFood(foodName);
 
-            Animator spawnedAnimator = spawnedFood.GetComponent<Animator>();
-            spawnedAnimator.SetTrigger("FoodSpawn");
+            spawnedFood.GetComponent<Animator>().SetTrigger("FoodSpawn");
         }
     }
 }

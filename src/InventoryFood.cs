@@ -217,7 +217,7 @@ public class InventoryFood : MonoBehaviour
                 foodSlot[i].countText.GetComponent<TextMeshProUGUI>();
                 foodSlot[i].countText.text = foodSlot[i].itemCount.ToString();
 
-                GameObject newItem = Instantiate(foodSlot[i].foodPrefab, foodSlotsBG[i].transform, false);
+                Instantiate(foodSlot[i].foodPrefab, foodSlotsBG[i].transform, false);
 
                 foodSlot[i].DropFood.onClick.RemoveAllListeners();
                 // The loop breaks right after this line, so the captured i still holds this slot's

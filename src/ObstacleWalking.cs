@@ -36,9 +36,7 @@ public class ObstacleWalking : MonoBehaviour
     NavMeshHit hit;
     // Counts the target as inside only within 1 unit of any NavMesh area, so every area counts,
     // not only this agent's.
-    var isInArea = NavMesh.SamplePosition(target.transform.position, out hit, 1f, NavMesh.AllAreas);
-
-    return isInArea;
+    return NavMesh.SamplePosition(target.transform.position, out hit, 1f, NavMesh.AllAreas);
   }
 
   private void ReturnToInitialPosition()

@@ -161,8 +161,7 @@ public class QuizUI : MonoBehaviour
             if (!isAnswered)
             {
                 isAnswered = true;
-                bool correct =  quizManager.Answer(button.name);
-                if (correct)
+                if (quizManager.Answer(button.name))
                 {
                     button.GetComponent<Image>().color = trueColor;
                 }

@@ -31,7 +31,7 @@ public class SpitterEnemy : EnemyAI, IDamageable
     /// </summary>
     public override void EventAttack()
     {
-        GameObject attackGO = Instantiate(spitterHazardPrefab, transform.position, Quaternion.identity);
+        Instantiate(spitterHazardPrefab, transform.position, Quaternion.identity);
     }
 
     #region Sounds

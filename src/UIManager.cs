@@ -68,8 +68,7 @@ public class UIManager : MonoBehaviour
 
   public void UpdateSelection(int xPos, int yPos)
   {
-    Vector2 pos = new Vector2(xPos, yPos);
-    selectionImage.rectTransform.anchoredPosition = pos;
+    selectionImage.rectTransform.anchoredPosition = new Vector2(xPos, yPos);
   }
 
   // method update UI text gold midpoint in game
