@@ -127,7 +127,7 @@ public class EnterDoor : MonoBehaviour
             if(GameManager.Instance.hasKeyToOpenEnterDoor == false && isPlayerInsideCastle == true && isLocked == false && isTrapMessageShown == false){
                 CloseDoorLocked();
                 isTrapMessageShown = true;
-                StartCoroutine(ShowLockMessage(3f)); 
+                StartCoroutine(ShowLockMessage(_duration)); 
             }
             else if(isDoorOpen == true){
                 CloseDoor();
